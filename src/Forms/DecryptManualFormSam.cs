@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using MelteTec;
 using MelteTec.Samsung;
 using System.IO;
-using KfhostMultiThreadDownload.AssociatedIcons;
+using ZalritiaMultiThreadDownload.AssociatedIcons;
 using Newtonsoft.Json;
 using MelteTec.Serialization;
 using MelteTec.Properties;
@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Drawing;
-using KfhostMultiThreadDownload;
+using ZalritiaMultiThreadDownload;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -78,7 +78,7 @@ namespace MelteTec
         {
             try
             {
-                this.Icon = Resources.logo_kfhost_16x16;
+                this.Icon = Resources.logo_zalritia_16x16;
             }
             catch { }
 
@@ -195,7 +195,7 @@ namespace MelteTec
                         {
                             if (!string.IsNullOrEmpty(crc32Value))
                             {
-                                var crcBytes = BitConverter.GetBytes(Convert.ToUInt32(crc32Value)).Reverse().ToArray();
+                                var crcBytes = Enumerable.Reverse(BitConverter.GetBytes(Convert.ToUInt32(crc32Value))).ToArray();
                                 if (!Utility.CRCCheck(currentFile, crcBytes))
                                 {
                                     // Usamos o reporter para exibir na thread da UI

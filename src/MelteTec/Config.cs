@@ -12,12 +12,14 @@ namespace MelteTec
     public class Config
     {
         public static readonly string domain = "cloud-drive.example";
-        public static readonly string urlMain = "https://" + domain;
+        // Endereços vêm das Settings (padrão: https://cloud-drive.example, cdn.cloud-drive.example, api.telegram.org)
+        public static string urlMain => Settings.Default.ServerUrl;
 
-        public static readonly string cdnUrl = "https://cdn." + domain + "/s";
-        public static readonly string cdnUrlPublic = "https://cdn." + domain;
-        public static readonly string API_URL = "https://" + domain + "/api/v1/drive";
-        public static readonly string API_URL_NAV = "https://" + domain + "/app/desktop/v2.0/drive";
+        public static string cdnUrl => Settings.Default.CdnUrl + "/s";
+        public static string cdnUrlPublic => Settings.Default.CdnUrl;
+        public static string API_URL => urlMain + "/api/v1/drive";
+        public static string API_URL_NAV => urlMain + "/app/desktop/v2.0/drive";
+        public static string TelegramApiUrl => Settings.Default.TelegramApiUrl;
 
         public static readonly string SERVICE_NAME = "TelegramDrive";
         public static readonly string homePageBriwser = "/app/desktop/v1.1/browser/home";

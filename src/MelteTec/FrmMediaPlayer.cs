@@ -155,7 +155,7 @@ namespace MelteTec
         {
             try
             {
-                Core.Initialize(Config.LibVlcPath); // busca na pasta externalLib os arquivos necessarios do vlc
+                Core.Initialize(Tools.IsWindows ? Config.LibVlcPath : null); // busca na pasta externalLib os arquivos necessarios do vlc
 
                 _libVLC = new LibVLC(); // ek engine do vlc encapsulada em .cs
                 _libVLC.Log += (sender, e) =>

@@ -97,12 +97,12 @@ namespace MelteTec.Services
                             partesJaEnviadas.Add(p.position);
 
                             // Se NÃO for a última parte, usa o tamanho fixo do chunk (10MB)
-                            long tamanhoDessaParte = 10 * 1024 * 1024;
+                            long tamanhoDessaParte = TelegramUploadEngine.CHUNK_SIZE;
 
-                            if (p.position == chuckSize)
+                            if (p.position == totalParts)
                             {
                                 // Se FOR a última parte, calcula o resto exato
-                                tamanhoDessaParte = totalSize - ((chuckSize - 1) * (10 * 1024 * 1024));
+                                tamanhoDessaParte = totalSize - ((totalParts - 1) * (long)TelegramUploadEngine.CHUNK_SIZE);
                             }
 
                             bytesJaNoServidor += tamanhoDessaParte;

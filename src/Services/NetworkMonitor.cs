@@ -108,7 +108,7 @@ namespace MelteTec.Services
             if (string.IsNullOrEmpty(token)) return true;
             try
             {
-                var res = await _httpClient.GetAsync($"https://api.telegram.org/bot{token}/getMe");
+                var res = await _httpClient.GetAsync($"{Config.TelegramApiUrl}/bot{token}/getMe");
                 return res.IsSuccessStatusCode;
             }
             catch { return false; }

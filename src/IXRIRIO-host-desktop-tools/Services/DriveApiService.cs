@@ -31,7 +31,7 @@ namespace MelteTec.Services
             // Define cabeçalhos padrão
             _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            _client.DefaultRequestHeaders.UserAgent.ParseAdd(Config.UserAgentKFHost);
+            _client.DefaultRequestHeaders.UserAgent.ParseAdd(Config.UserAgentZalriTia);
         }
 
         // ----------------------------------------------------------------
@@ -87,7 +87,7 @@ namespace MelteTec.Services
                 device_name = Environment.MachineName,
                 timezone = timezone,
                 software_id = Config.SoftwareTitle,
-                user_agent = Config.UserAgentKFHost
+                user_agent = Config.UserAgentZalriTia
             };
 
             var request = CreateRequest(HttpMethod.Post, "login", requestData);
@@ -140,7 +140,7 @@ namespace MelteTec.Services
                 device_name = Environment.MachineName,
                 timezone = timezone,
                 software_id = Config.SoftwareTitle,
-                user_agent = Config.UserAgentKFHost
+                user_agent = Config.UserAgentZalriTia
             };
 
             // Endpoint de reenvio na API
@@ -221,7 +221,7 @@ namespace MelteTec.Services
 
             // Accept e User-Agent
             request.Headers.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
-            request.Headers.UserAgent.ParseAdd(Config.UserAgentKFHost);
+            request.Headers.UserAgent.ParseAdd(Config.UserAgentZalriTia);
 
             // Content
             if (content != null)

@@ -40,10 +40,10 @@ namespace MelteTec.Services
         {
             try
             {
-                string resp = await _httpClient.GetStringAsync($"https://api.telegram.org/bot{botToken}/getFile?file_id={fileId}");
+                string resp = await _httpClient.GetStringAsync($"{Config.TelegramApiUrl}/bot{botToken}/getFile?file_id={fileId}");
                 dynamic data = JsonConvert.DeserializeObject(resp);
                 string path = data.result.file_path;
-                return await _httpClient.GetByteArrayAsync($"https://api.telegram.org/file/bot{botToken}/{path}");
+                return await _httpClient.GetByteArrayAsync($"{Config.TelegramApiUrl}/file/bot{botToken}/{path}");
             }
             catch { return null; }
         }

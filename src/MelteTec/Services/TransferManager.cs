@@ -31,7 +31,7 @@ namespace MelteTec.Services
             Notify(CurrentUpload);
         }
 
-        public void StartUpload(string name, long totalSize, int totalParts, int? fileId = null)
+        public void StartUpload(string name, long totalSize, int totalParts = 0, int? fileId = null)
         {
             if (CurrentUpload == null) ResetSession(1, totalSize);
             

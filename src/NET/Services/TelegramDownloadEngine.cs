@@ -99,10 +99,10 @@ namespace MelteTec.Services
                 try
                 {
                     ct.ThrowIfCancellationRequested();
-                    string requestUri = "https://api.telegram.org/bot" + _botToken + "/getFile?file_id=" + part.file_id_telegram;
+                    string requestUri = Config.TelegramApiUrl + "/bot" + _botToken + "/getFile?file_id=" + part.file_id_telegram;
                     var val = JsonConvert.DeserializeObject<dynamic>(await (await _client.GetAsync(requestUri, ct)).Content.ReadAsStringAsync());
                     string filePath = val.result.file_path;
-                    string requestUri2 = "https://api.telegram.org/file/bot" + _botToken + "/" + filePath;
+                    string requestUri2 = Config.TelegramApiUrl + "/file/bot" + _botToken + "/" + filePath;
                     byte[] bytes = await _client.GetByteArrayAsync(requestUri2);
                     ct.ThrowIfCancellationRequested();
                     using (MD5 mD = MD5.Create())

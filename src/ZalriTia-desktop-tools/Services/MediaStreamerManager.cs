@@ -538,9 +538,9 @@ namespace MelteTec.Services
             {
                 using (var client = new HttpClient())
                 {
-                    string urlInfo = $"https://api.telegram.org/bot{botToken}/getFile?file_id={part.file_id_telegram}";
+                    string urlInfo = $"{Config.TelegramApiUrl}/bot{botToken}/getFile?file_id={part.file_id_telegram}";
                     dynamic fileInfo = JsonConvert.DeserializeObject(await client.GetStringAsync(urlInfo));
-                    string url = $"https://api.telegram.org/file/bot{botToken}/{fileInfo.result.file_path}";
+                    string url = $"{Config.TelegramApiUrl}/file/bot{botToken}/{fileInfo.result.file_path}";
                     byte[] data = await client.GetByteArrayAsync(url);
                     File.WriteAllBytes(partPath, data);
                 }
@@ -582,9 +582,9 @@ namespace MelteTec.Services
                         {
                             foreach (var part in file.FileParts.OrderBy(p => p.position))
                             {
-                                string urlInfo = $"https://api.telegram.org/bot{botToken}/getFile?file_id={part.file_id_telegram}";
+                                string urlInfo = $"{Config.TelegramApiUrl}/bot{botToken}/getFile?file_id={part.file_id_telegram}";
                                 var fileInfo = JsonConvert.DeserializeObject<dynamic>(await client.GetStringAsync(urlInfo));
-                                string fileUrl = $"https://api.telegram.org/file/bot{botToken}/{fileInfo.result.file_path}";
+                                string fileUrl = $"{Config.TelegramApiUrl}/file/bot{botToken}/{fileInfo.result.file_path}";
 
                                 var chunk = await client.GetByteArrayAsync(fileUrl);
                                 await ms.WriteAsync(chunk, 0, chunk.Length);

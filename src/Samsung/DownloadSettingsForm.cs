@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace MelteTec
+{
+    public class DownloadSettingsForm : Form
+    {
+    }
+}

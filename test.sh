@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Compila tudo e roda os testes (xunit, net48, com Mono) sob Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")"
+export TZ=UTC
+export XDG_CONFIG_HOME="$(mktemp -d)"   # AppData e Settings dos testes num lugar limpo
+xvfb-run -a -s "-screen 0 1280x1024x24" dotnet test tests/ZalriTia.Tests/ZalriTia.Tests.csproj -nologo "$@"
