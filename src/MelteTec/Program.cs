@@ -8,9 +8,14 @@ namespace MelteTec
     internal static class Program
     {
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
             Config.GetLangLoad();
+
+            // Endereços dos servidores para esta execução: --ServerUrl URL --CdnUrl URL --TelegramApiUrl URL
+            for (int i = 0; i + 1 < args.Length; i += 2)
+                if (args[i] == "--ServerUrl" || args[i] == "--CdnUrl" || args[i] == "--TelegramApiUrl")
+                    Settings.Default[args[i].Substring(2)] = args[i + 1];
 
             // Configurações vazias (perdidas/corrompidas): restaura o último backup
             if (string.IsNullOrEmpty(Settings.Default.AppLanguage) && string.IsNullOrEmpty(Settings.Default.SaveFolder))

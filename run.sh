@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# Compila, sobe o servidor stand-in (stubs/Server) em 127.0.0.1:5080 e abre o programa apontado para ele (Mono, Xvfb).
+set -euo pipefail
+cd "$(dirname "$0")"
+PORT="${PORT:-5080}"
+dotnet build src/ZalriTia.csproj -nologo -v q
+dotnet build stubs/Server/StandInServer.csproj -nologo -v q
+for p in stubs/YtEngine/KF_YtEngine.csproj stubs/FFmpeg/ffmpeg.csproj; do [ -f "$p" ] && dotnet build "$p" -nologo -v q; done
+
+export TZ=UTC
+mono stubs/Server/bin/Debug/net48/StandInServer.exe --port "$PORT" &
+SERVER=$!
+trap 'kill $SERVER 2>/dev/null' EXIT
+sleep 1
+
+URL="http://127.0.0.1:$PORT"
+APP=(mono src/bin/Debug/net48/ZalriTia.exe --ServerUrl "$URL" --CdnUrl "$URL/cdn" --TelegramApiUrl "$URL/telegram")
+if [ -n "${DISPLAY:-}" ]; then "${APP[@]}"; else xvfb-run -a -s "-screen 0 1280x1024x24" "${APP[@]}"; fi
