@@ -88,7 +88,8 @@ namespace MelteTec.Services
                 }, ct));
             }
 
-            await Task.WhenAll(tasks);
+            // Pausa (cancelamento): as partes em curso terminam ou param; quem chama guarda o estado
+            try { await Task.WhenAll(tasks); } catch (OperationCanceledException) when (ct.IsCancellationRequested) { }
         }
 
         public async Task<bool> BaixarEValidarParteComRetry(FilePart part, List<FilePart> allParts, string destPath, int retries, CancellationToken ct)
