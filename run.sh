@@ -5,7 +5,10 @@ cd "$(dirname "$0")"
 PORT="${PORT:-5080}"
 dotnet build src/ZalriTia.csproj -nologo -v q
 dotnet build stubs/Server/StandInServer.csproj -nologo -v q
-for p in stubs/YtEngine/KF_YtEngine.csproj stubs/FFmpeg/ffmpeg.csproj; do [ -f "$p" ] && dotnet build "$p" -nologo -v q; done
+# Stand-ins do motor do YouTube e do ffmpeg: o CDN do servidor stand-in os serve (cdn/)
+for p in stubs/YtEngine/KF_YtEngine.csproj stubs/FFmpeg/ffmpeg.csproj; do
+  if [ -f "$p" ]; then dotnet build "$p" -nologo -v q -o stubs/Server/bin/Debug/net48/cdn; fi
+done
 
 export TZ=UTC
 mono stubs/Server/bin/Debug/net48/StandInServer.exe --port "$PORT" &

@@ -15,6 +15,9 @@ namespace ZalriTia.Tests
 {
     public class SamsungDecryptTests
     {
+        // Sobe o stand-in (e aponta as Settings para ele) antes de qualquer janela falar com o servidor
+        readonly StandInServer server = DriveServer.Server;
+
         // Firmware feito pelo teste: dados aleatórios cifrados (AES-ECB, chave = MD5 da logic), bloco final incompleto copiado
         static byte[] Encrypt(byte[] data, string logic)
         {
@@ -89,7 +92,7 @@ namespace ZalriTia.Tests
                 name.Text = path;
                 all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
                 return true;
-            }, what: "file dialog");
+            }, what: "file dialog " + Ui.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Visible + ":" + f.Text))));
             return click;
         }
 
@@ -151,18 +154,19 @@ namespace ZalriTia.Tests
             try
             {
                 var pick = Pick(form, picked);
+                System.IO.File.AppendAllText("/tmp/t10.log", "p1\n");
                 Assert.Contains(Resources.Msg_Failed_to_authorize_Samsung + " (404)", CloseMessage());
                 await pick;
                 Assert.False(Ui.Run(() => Ctl<Button>(form, "btnDecrypt").Enabled || Ctl<Panel>(form, "pnlSamsung").Visible));
 
-                Settings.Default.ServerUrl = "http://127.0.0.1:1";
+                Settings.Default.ServerUrl = "http://127.0.0.1:1";System.IO.File.AppendAllText("/tmp/t10.log", "p2\n");
                 pick = Pick(form, picked);
                 Assert.Contains(Resources.Msg_Failed_to_read_response_from_Samsung_API + " (ErroXT001X2)", CloseMessage());
                 await pick;
                 Settings.Default.ServerUrl = url;
 
                 Directory.CreateDirectory(Path.GetDirectoryName(cache));
-                File.WriteAllText(cache, "{\"status\":\"200\",\"logic\":");
+                File.WriteAllText(cache, "{\"status\":\"200\",\"logic\":");System.IO.File.AppendAllText("/tmp/t10.log", "p3\n");
                 pick = Pick(form, picked);
                 Assert.Contains(Resources.ErroLerApi, CloseMessage());
                 await pick;
