@@ -11,6 +11,10 @@ for p in stubs/YtEngine/KF_YtEngine.csproj stubs/FFmpeg/ffmpeg.csproj; do
 done
 
 export TZ=UTC
+# Sem internet: a lista do AdBlocker (senão ele a baixaria de easylist.to) no Config.extraPathEnd do programa
+EXTRA="${XDG_CONFIG_HOME:-$HOME/.config}/ZalriTia Desktop Tools\\Extra\\"
+mkdir -p "$(dirname "$EXTRA")"
+[ -f "${EXTRA}easylist.txt" ] || cp stubs/Server/easylist.txt "${EXTRA}easylist.txt"
 mono stubs/Server/bin/Debug/net48/StandInServer.exe --port "$PORT" &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT

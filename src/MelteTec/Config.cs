@@ -65,7 +65,7 @@ namespace MelteTec
         {
             get
             {
-                string path = Path.Combine(extraPathEnd, "Components");
+                string path = Path.Combine(extraPath.Replace('\\', Path.DirectorySeparatorChar), "Components"); // pasta real também fora do Windows (executáveis)
                 if (!Directory.Exists(path)) Directory.CreateDirectory(path);
                 return path;
             }

@@ -58,7 +58,7 @@ namespace MelteTec
             if (_modo == ModoGerarCookie)
                 barra.Controls.Add(Botao("✔", Resources.Msg_Confirmar, async () => { await ExportarCookies(); Close(); }));
 
-            loader = new KFLoader { Dock = DockStyle.Top, Height = 3 };
+            loader = new KFLoader { Dock = DockStyle.Top, Height = 3, Visible = false };
             webView = new WebView2 { Dock = DockStyle.Fill };
 
             Controls.Add(webView);

@@ -150,6 +150,7 @@ namespace MelteTec
                     }
                 };
                 _ffmpegProcess.Exited += (sender, e) => {
+                    _ffmpegProcess.WaitForExit(); // o stderr assíncrono termina antes (última linha de progresso)
                     this.Invoke(new MethodInvoker(() => FinalizarDownload()));
                 };
 
