@@ -27,8 +27,8 @@ namespace MelteTec
             {
                 _mediaPlayer.Pause();
 
-                // Atualiza o ícone na Web UI
-                _uiOverlay.ExecuteScriptAsync($"window.statusPlay({_mediaPlayer.IsPlaying.ToString().ToLower()})");
+                // Atualiza o ícone na Web UI (Pause/Play são assíncronos: IsPlaying ainda não mudou aqui)
+                _uiOverlay.ExecuteScriptAsync("window.statusPlay(false)");
             }
             // CASO 3: Não está tocando (Paused ou Stopped) e não terminou -> Ação: Dar Play/Continuar
             else
@@ -37,7 +37,7 @@ namespace MelteTec
                 _mediaPlayer.Play();
 
                 // Atualiza o ícone na Web UI
-                _uiOverlay.ExecuteScriptAsync($"window.statusPlay({_mediaPlayer.IsPlaying.ToString().ToLower()})");
+                _uiOverlay.ExecuteScriptAsync("window.statusPlay(true)");
             }
         }
 
