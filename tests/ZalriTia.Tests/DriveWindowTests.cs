@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -43,6 +45,35 @@ namespace ZalriTia.Tests
                 Assert.Contains("\"streamer\":", Views.WaitScript(wv, "window.driveInstance.onCacheStats("));
             }
             finally { Ui.Run(() => drive.Close()); }
+        }
+    
+        // Envio pela página (progresso volta à página), visualizar a imagem e a miniatura (ícone guardado pelo bot)
+        [Fact]
+        public async Task UploadProgressImageViewAndThumbnailReachThePage()
+        {
+            await DriveServer.SignIn();
+            var g = (await DriveApiService.GetGroupsAsync())[0];
+            string path = Path.Combine(Path.GetTempPath(), "img-" + Guid.NewGuid().ToString("N") + ".png");
+            using (var bmp = new System.Drawing.Bitmap(40, 30)) bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            byte[] bytes = File.ReadAllBytes(path);
+
+            var drive = Ui.Run(() => { var f = new FrmDriveNavegador(); f.Show(); return f; });
+            try
+            {
+                var wv = Views.Ready(drive);
+                Views.Deliver(wv, $"{{\"action\":\"uploadFiles\",\"groupId\":{g.Id},\"paths\":[{Newtonsoft.Json.JsonConvert.SerializeObject(path)}]}}");
+                Ui.WaitUntil(() => wv.CoreWebView2.ScriptsRun.Any(js => js.StartsWith("window.driveInstance.onTransferProgress(") && js.Contains("\"Status\":\"completed\"")), what: "upload completed on the page");
+                StandIn.DriveFile arquivo = null;
+                Ui.WaitUntil(() => { lock (DriveServer.Server.Sync) arquivo = DriveServer.Server.Files.FirstOrDefault(f => f.name == Path.GetFileName(path) && f.thumbnail_id != null); return arquivo != null; }, what: "file and icon on the server");
+
+                Views.Deliver(wv, $"{{\"action\":\"viewImage\",\"id\":{arquivo.id}}}");
+                Assert.Contains("data:image/png;base64," + Convert.ToBase64String(bytes), Views.WaitScript(wv, "window.driveInstance.openInternalImageViewer("));
+
+                Views.Deliver(wv, $"{{\"action\":\"thumbnails\",\"items\":[{{\"FileId\":{arquivo.id},\"ThumbnailId\":\"{arquivo.thumbnail_id}\",\"BotToken\":\"{g.BotToken}\"}}]}}");
+                byte[] icone; lock (DriveServer.Server.Sync) icone = DriveServer.Server.Documents[arquivo.thumbnail_id].data;
+                Assert.Contains(Convert.ToBase64String(icone), Views.WaitScript(wv, "window.driveInstance.onThumbnailLoaded("));
+            }
+            finally { Ui.Run(() => drive.Close()); File.Delete(path); }
         }
     }
 }
