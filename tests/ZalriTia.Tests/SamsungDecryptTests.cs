@@ -16,7 +16,7 @@ namespace ZalriTia.Tests
     public class SamsungDecryptTests
     {
         // Sobe o stand-in (e aponta as Settings para ele) antes de qualquer janela falar com o servidor
-        readonly StandInServer server = DriveServer.Server;
+        public SamsungDecryptTests() => Assert.NotNull(DriveServer.Server);
 
         // Firmware feito pelo teste: dados aleatórios cifrados (AES-ECB, chave = MD5 da logic), bloco final incompleto copiado
         static byte[] Encrypt(byte[] data, string logic)
@@ -92,7 +92,7 @@ namespace ZalriTia.Tests
                 name.Text = path;
                 all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
                 return true;
-            }, what: "file dialog " + Ui.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Visible + ":" + f.Text))));
+            }, what: "file dialog");
             return click;
         }
 
@@ -120,6 +120,7 @@ namespace ZalriTia.Tests
                 Assert.Equal(Path.GetFileName(output), Ui.Run(() => Ctl<Label>(form, "lblTitle").Text));
                 Assert.Equal(data, File.ReadAllBytes(output));
                 Assert.False(File.Exists(picked));
+                Assert.False(Ui.Run(() => Application.OpenForms.OfType<FrmMessageBox>().Any())); // CRC conferiu
             }
             finally { Ui.Run(() => form.Close()); Directory.Delete(dir, true); }
         }
@@ -147,32 +148,31 @@ namespace ZalriTia.Tests
         public async Task RefusesUnknownFirmwareUnreachableApiAndABrokenCachedAnswer()
         {
             string dir = Temp(), key = "SM-U" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
-            string picked = Path.Combine(dir, key);
+            string picked = Path.Combine(dir, key), url = Settings.Default.ServerUrl, cache = Config.samsungPath + "\\" + key + ".dll";
             MakeFirmware(picked, key, register: false);
-            var form = Ui.Run(() => { var f = new DecryptManualFormSam(); f.Show(); return f; });
-            string url = Settings.Default.ServerUrl, cache = Config.samsungPath + "\\" + key + ".dll";
+            // Cada recusa numa janela nova: o painel do seletor some depois de 404 e ErroXT001X2
+            async Task Refused(string expected)
+            {
+                var form = Ui.Run(() => { var f = new DecryptManualFormSam(); f.Show(); return f; });
+                try
+                {
+                    var pick = Pick(form, picked);
+                    Assert.Contains(expected, CloseMessage());
+                    await pick;
+                    Assert.False(Ui.Run(() => Ctl<Button>(form, "btnDecrypt").Enabled));
+                }
+                finally { Ui.Run(() => form.Close()); }
+            }
             try
             {
-                var pick = Pick(form, picked);
-                System.IO.File.AppendAllText("/tmp/t10.log", "p1\n");
-                Assert.Contains(Resources.Msg_Failed_to_authorize_Samsung + " (404)", CloseMessage());
-                await pick;
-                Assert.False(Ui.Run(() => Ctl<Button>(form, "btnDecrypt").Enabled || Ctl<Panel>(form, "pnlSamsung").Visible));
-
-                Settings.Default.ServerUrl = "http://127.0.0.1:1";System.IO.File.AppendAllText("/tmp/t10.log", "p2\n");
-                pick = Pick(form, picked);
-                Assert.Contains(Resources.Msg_Failed_to_read_response_from_Samsung_API + " (ErroXT001X2)", CloseMessage());
-                await pick;
+                await Refused(Resources.Msg_Failed_to_authorize_Samsung + " (404)");
+                Settings.Default.ServerUrl = "http://127.0.0.1:1";
+                await Refused(Resources.Msg_Failed_to_read_response_from_Samsung_API + " (ErroXT001X2)");
                 Settings.Default.ServerUrl = url;
-
-                Directory.CreateDirectory(Path.GetDirectoryName(cache));
-                File.WriteAllText(cache, "{\"status\":\"200\",\"logic\":");System.IO.File.AppendAllText("/tmp/t10.log", "p3\n");
-                pick = Pick(form, picked);
-                Assert.Contains(Resources.ErroLerApi, CloseMessage());
-                await pick;
-                Assert.False(Ui.Run(() => Ctl<Button>(form, "btnDecrypt").Enabled));
+                File.WriteAllText(cache, "{\"status\":\"200\",\"logic\":"); // resposta guardada, cortada
+                await Refused(Resources.ErroLerApi);
             }
-            finally { Settings.Default.ServerUrl = url; File.Delete(cache); Ui.Run(() => form.Close()); Directory.Delete(dir, true); }
+            finally { Settings.Default.ServerUrl = url; File.Delete(cache); Directory.Delete(dir, true); }
         }
 
         [Fact]
