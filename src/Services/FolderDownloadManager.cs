@@ -38,9 +38,9 @@ namespace MelteTec.Services
 
         public FolderDownloadManager()
         {
-            _stateBaseFolder = System.IO.Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                "KF Host Desktop Tools", "Extra");
+            // A pasta Extra do programa (o nome antigo "KF Host Desktop Tools" não é criado por ninguém: o estado não era salvo)
+            _stateBaseFolder = Config.extraPath;
+            Directory.CreateDirectory(_stateBaseFolder);
         }
 
         public async Task ProcessarDownloadPasta(int folderId, string destinationBase)

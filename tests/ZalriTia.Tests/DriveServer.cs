@@ -25,7 +25,8 @@ namespace ZalriTia.Tests
             Settings.Default.TelegramApiUrl = Server.BaseUrl + "/telegram";
             // Sem internet: a lista do AdBlocker já no lugar (senão ele tentaria baixá-la de easylist.to)
             Directory.CreateDirectory(MelteTec.Config.extraPathEnd);
-            File.Copy(Path.Combine(dir, "easylist.txt"), MelteTec.Config.extraPathEnd + "easylist.txt", true);
+            if (!File.Exists(MelteTec.Config.extraPathEnd + "easylist.txt"))
+                File.Copy(Path.Combine(dir, "easylist.txt"), MelteTec.Config.extraPathEnd + "easylist.txt");
         }
 
         /// <summary>Entra com a conta do stand-in pela API (login, código do "e-mail", 2FA).</summary>

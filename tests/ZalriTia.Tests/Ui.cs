@@ -34,6 +34,9 @@ namespace ZalriTia.Tests
 
         public static void Run(Action a) => _marshal.Invoke(a);
 
+        /// <summary>Sem esperar: o que abre uma caixa modal não pode prender a thread do teste.</summary>
+        public static void Post(Action a) => _marshal.BeginInvoke(a);
+
         /// <summary>Espera a condição (avaliada na thread da UI) ficar verdadeira.</summary>
         public static void WaitUntil(Func<bool> cond, int timeoutMs = 20000, string what = "condition")
         {

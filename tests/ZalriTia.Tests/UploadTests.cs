@@ -29,15 +29,18 @@ namespace ZalriTia.Tests
                 var fields = box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
                 string text = box is FrmMessageBox
                     ? ((Label)fields.First(f => f.Name == "lblMessage").GetValue(box)).Text
-                    : string.Join("\n", fields.Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)).Where(v => v != null));
-                box.DialogResult = result;
+                    : (string)fields.First(f => f.FieldType == typeof(string) && f.Name.Contains("text")).GetValue(box);
+                var botoes = box is FrmMessageBox ? box.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()) : (Button[])fields.First(f => f.Name == "buttons").GetValue(box);
+                var botao = botoes.FirstOrDefault(b => b != null && b.DialogResult == result);
+                box.BeginInvoke((Action)(() => { if (botao != null) botao.PerformClick(); else box.DialogResult = result; }));
                 return text;
             });
         }
 
         public static (FrmDriveNavegador, WebView2) Drive()
         {
-            var form = Ui.Run(() => { FrmDriveNavegador.Instance?.Close(); var f = new FrmDriveNavegador(); f.Show(); return f; });
+            var form = Ui.Run(() => { FrmDriveNavegador.Instance?.Close(); return new FrmDriveNavegador(); });
+            Ui.Post(() => form.Show());   // ao abrir pode perguntar pelo envio de pasta pendente (modal)
             return (form, Views.Ready(form));
         }
 
@@ -196,8 +199,7 @@ namespace ZalriTia.Tests
                 restaurar();
                 Views.Deliver(wv, msg);
                 Assert.Equal(Resources.Msg_There_is_a_pending_folder_upload_Do_you_want_to_continue, Dialogs.Close(DialogResult.Yes));
-                Views.WaitScript(wv, "window.driveInstance.reload();", 0, 60000);
-                Assert.False(new FolderUploadManager().HasPendingJob());
+                Ui.WaitUntil(() => !new FolderUploadManager().HasPendingJob(), 60000, "folder job finished");
 
                 lock (Server.Sync)
                 {

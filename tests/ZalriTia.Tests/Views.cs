@@ -18,7 +18,8 @@ namespace ZalriTia.Tests
             return wv;
         }
 
-        public static void Deliver(WebView2 wv, string message) => Ui.Run(() => wv.CoreWebView2.DeliverWebMessage(message));
+        // Postado: um pedido que abre uma pergunta modal não prende o teste
+        public static void Deliver(WebView2 wv, string message) => Ui.Post(() => wv.CoreWebView2.DeliverWebMessage(message));
 
         /// <summary>O primeiro script rodado que começa com o prefixo (espera por ele).</summary>
         public static string WaitScript(WebView2 wv, string prefix, int skip = 0, int timeoutMs = 30000)

@@ -284,7 +284,7 @@ namespace MelteTec.Services
             }
             catch { }
 
-            LogoutAsync();
+            await LogoutAsync(); // esperado: o Save de LogoutAsync e o daqui não podem correr juntos
             Properties.Settings.Default.AuthToken = "";
             Properties.Settings.Default.Save();
 
