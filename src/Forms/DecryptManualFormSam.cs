@@ -195,7 +195,7 @@ namespace MelteTec
                         {
                             if (!string.IsNullOrEmpty(crc32Value))
                             {
-                                var crcBytes = Enumerable.Reverse(BitConverter.GetBytes(Convert.ToUInt32(crc32Value))).ToArray();
+                                var crcBytes = BitConverter.GetBytes(Convert.ToUInt32(crc32Value)).Reverse().ToArray();
                                 if (!Utility.CRCCheck(currentFile, crcBytes))
                                 {
                                     // Usamos o reporter para exibir na thread da UI
