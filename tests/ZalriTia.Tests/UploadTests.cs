@@ -55,7 +55,7 @@ namespace ZalriTia.Tests
 
         public static string TempDir()
         {
-            string d = Path.Combine(Path.GetTempPath(), "t45_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string d = Path.Combine(Path.GetTempPath(), "zt_" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(d);
             return d;
         }
