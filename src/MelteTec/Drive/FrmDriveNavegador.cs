@@ -58,7 +58,7 @@ namespace MelteTec
                 ["rename"] = async m => { await DriveApiService.RenameItem((int)m["id"], (string)m["name"], (bool?)m["isFolder"] ?? false); Recarregar(); },
                 ["move"] = async m => { await DriveApiService.MoveItem((int)m["id"], (string)m["parentId"], (bool?)m["isFolder"] ?? false); Recarregar(); },
                 ["delete"] = Excluir,                        // id, isFolder
-                ["cacheStats"] = m => { Script("window.driveInstance.onCacheStats(" + JsonConvert.SerializeObject(CacheService.GetCacheStats()) + ");"); return Task.CompletedTask; },
+                ["cacheStats"] = m => { EnviarCacheStats(); return Task.CompletedTask; },
                 ["clearCache"] = LimparCache,                // type: streamer | thumb
                 ["logout"] = async m => { await DriveApiService.LogoutAsync(); Close(); },
             };
@@ -252,8 +252,10 @@ namespace MelteTec
             string tipo = (string)m["type"];
             if (tipo == "streamer") MediaStreamerManager.Instance.LimparCacheTemporario();
             else CacheService.ClearCache(tipo);
-            Script("window.driveInstance.onCacheStats(" + JsonConvert.SerializeObject(CacheService.GetCacheStats()) + ");");
+            EnviarCacheStats();
             return Task.CompletedTask;
         }
+
+        private void EnviarCacheStats() => Script("window.driveInstance.onCacheStats(" + JsonConvert.SerializeObject(CacheService.GetCacheStats()) + ");");
     }
 }
