@@ -41,8 +41,16 @@ namespace ZalriTia.Tests
                 Ui.WaitUntil(() => NoServidor(a) == null && NoServidor(c) == null, what: "force delete");
                 Assert.NotNull(NoServidor(b));
 
+                // Cache: tamanhos e limpeza (limpo antes: outros testes usam o cache do streamer)
+                Views.Deliver(wv, "{\"action\":\"clearCache\",\"type\":\"streamer\"}");
+                Assert.Contains("\"streamer\":0,", Views.WaitScript(wv, "window.driveInstance.onCacheStats("));
+                string cache = Path.Combine(Config.extraPathEnd, "streamer", "cache", "1");
+                Directory.CreateDirectory(cache);
+                File.WriteAllBytes(Path.Combine(cache, "part_1.dat"), new byte[1234]);
                 Views.Deliver(wv, "{\"action\":\"cacheStats\"}");
-                Assert.Contains("\"streamer\":", Views.WaitScript(wv, "window.driveInstance.onCacheStats("));
+                Assert.Contains("\"streamer\":1234,", Views.WaitScript(wv, "window.driveInstance.onCacheStats(", skip: 1));
+                Views.Deliver(wv, "{\"action\":\"clearCache\",\"type\":\"streamer\"}");
+                Assert.Contains("\"streamer\":0,", Views.WaitScript(wv, "window.driveInstance.onCacheStats(", skip: 2));
             }
             finally { Ui.Run(() => drive.Close()); }
         }
