@@ -12,7 +12,7 @@ done
 
 export TZ=UTC
 # Sem internet: a lista do AdBlocker (senão ele a baixaria de easylist.to) no Config.extraPathEnd do programa
-EXTRA="${XDG_CONFIG_HOME:-$HOME/.config}/ZalriTia Desktop Tools\\Extra\\"
+EXTRA="${XDG_CONFIG_HOME:-$HOME/.config}\\ZalriTia Desktop Tools\\Extra\\"   # Config.extraPathEnd (barras do Windows)
 mkdir -p "$(dirname "$EXTRA")"
 [ -f "${EXTRA}easylist.txt" ] || cp stubs/Server/easylist.txt "${EXTRA}easylist.txt"
 mono stubs/Server/bin/Debug/net48/StandInServer.exe --port "$PORT" &
