@@ -58,8 +58,6 @@ namespace ZalriTia.Tests
 
         static T Ctl<T>(Form f, string name) where T : Control => (T)f.Controls.Find(name, true)[0];
 
-        static string Temp() { var d = Path.Combine(Path.GetTempPath(), "sam-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return d; }
-
         /// <summary>Espera o FrmMessageBox, devolve legenda + texto e o fecha com OK.</summary>
         static string CloseMessage()
         {
@@ -102,7 +100,7 @@ namespace ZalriTia.Tests
         [Fact]
         public async Task DecryptsAPickedCopyWithTheServerKeyAndDeletesIt()
         {
-            string dir = Temp(), key = "SM-T" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
+            string dir = Dialogs.TempDir(), key = "SM-T" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
             string picked = Path.Combine(dir, key.Replace(".enc4", " (2).enc4"));
             var data = MakeFirmware(picked, key, register: true);
             var form = Ui.Run(() => { var f = new DecryptManualFormSam(); f.Show(); return f; });
@@ -128,7 +126,7 @@ namespace ZalriTia.Tests
         [Fact]
         public async Task ReportsACrcMismatchAndStillDecrypts()
         {
-            string dir = Temp(), key = "SM-C" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
+            string dir = Dialogs.TempDir(), key = "SM-C" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
             string picked = Path.Combine(dir, key);
             var data = MakeFirmware(picked, key, register: true, wrongCrc: true);
             var form = Ui.Run(() => { var f = new DecryptManualFormSam(); f.Show(); return f; });
@@ -147,7 +145,7 @@ namespace ZalriTia.Tests
         [Fact]
         public async Task RefusesUnknownFirmwareUnreachableApiAndABrokenCachedAnswer()
         {
-            string dir = Temp(), key = "SM-U" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
+            string dir = Dialogs.TempDir(), key = "SM-U" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
             string picked = Path.Combine(dir, key), url = Settings.Default.ServerUrl, cache = Config.samsungPath + "\\" + key + ".dll";
             MakeFirmware(picked, key, register: false);
             // Cada recusa numa janela nova: o painel do seletor some depois de 404 e ErroXT001X2
@@ -178,7 +176,7 @@ namespace ZalriTia.Tests
         [Fact]
         public async Task DecryptsAFinishedDownloadAutomatically()
         {
-            string dir = Temp(), key = "SM-D" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
+            string dir = Dialogs.TempDir(), key = "SM-D" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
             string onCdn = Path.Combine(DriveServer.Server.CdnFolder, key);
             var data = MakeFirmware(onCdn, key, register: true);
             File.WriteAllText(Path.Combine(dir, key.Replace(".enc4", "")), "já existe");

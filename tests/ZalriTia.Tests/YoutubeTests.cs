@@ -28,12 +28,7 @@ namespace ZalriTia.Tests
             return DriveServer.Server.BaseUrl + "/cdn/" + name;
         }
 
-        static string Pasta()
-        {
-            string d = Path.Combine(Path.GetTempPath(), "yt-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(d);
-            return Settings.Default.SaveFolder = d;
-        }
+        static string Pasta() => Settings.Default.SaveFolder = Dialogs.TempDir();
 
         // Motor e ffmpeg como a instalação os deixa (a instalação em si é do primeiro teste)
         static void Instalados()
