@@ -12,9 +12,11 @@ namespace MelteTec
         {
             Config.GetLangLoad();
 
-            // Endereços dos servidores para esta execução: --ServerUrl URL --CdnUrl URL --TelegramApiUrl URL
+            System.IO.Directory.CreateDirectory(Config.extraPathEnd); // os arquivos do programa (estados, listas) contam com a pasta Extra
+
+            // Endereços dos servidores para esta execução: --ServerUrl URL --CdnUrl URL --TelegramApiUrl URL --InternetCheckUrl URL
             for (int i = 0; i + 1 < args.Length; i += 2)
-                if (args[i] == "--ServerUrl" || args[i] == "--CdnUrl" || args[i] == "--TelegramApiUrl")
+                if (args[i] == "--ServerUrl" || args[i] == "--CdnUrl" || args[i] == "--TelegramApiUrl" || args[i] == "--InternetCheckUrl")
                     Settings.Default[args[i].Substring(2)] = args[i + 1];
 
             // Configurações vazias (perdidas/corrompidas): restaura o último backup

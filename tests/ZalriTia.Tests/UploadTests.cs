@@ -213,22 +213,19 @@ namespace ZalriTia.Tests
                     Assert.Equal(File.ReadAllBytes(a), Joined(fa));
                     Assert.Equal(File.ReadAllBytes(b), Joined(fb));
                 }
+
+                // Mais de 14 níveis: recusado no mapeamento, com o aviso na página
+                string raiz = Dialogs.TempDir();
+                Directory.CreateDirectory(Path.Combine(new[] { raiz }.Concat(Enumerable.Range(0, 15).Select(i => "n" + i)).ToArray()));
+                Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "uploadFolder", groupId = 1, path = raiz }));
+                Ui.WaitUntil(() => wv.CoreWebView2.ScriptsRun.Any(s => s.StartsWith("window.driveInstance.alert(") && s.Contains(Resources.Msg_folder_Maximum_14_levels)), 10000, "alert");
+                Assert.False(new FolderUploadManager().HasPendingJob());
             }
             finally
             {
                 restaurar();
                 Ui.Run(() => drive.Close());
             }
-
-            // Mais de 14 níveis: recusado no mapeamento
-            string raiz = Dialogs.TempDir();
-            Directory.CreateDirectory(Path.Combine(new[] { raiz }.Concat(Enumerable.Range(0, 15).Select(i => "n" + i)).ToArray()));
-            var manager = new FolderUploadManager();
-            var status = new List<string>();
-            manager.OnStatusUpdate += status.Add;
-            Assert.False(await manager.InitializeJob(raiz, 1, "x", "group_1", "-1"));
-            Assert.Contains(status, s => s.Contains(Resources.Msg_folder_Maximum_14_levels));
-            Assert.False(manager.HasPendingJob());
         }
 
         [Fact]

@@ -184,17 +184,17 @@ namespace MelteTec
                     pasta = fbd.SelectedPath;
                 }
             }
-            if (await _folderManager.InitializeJob(pasta, grupo.Id, grupo.BotToken, (string)m["parentId"] ?? $"group_{grupo.Id}", grupo.TelegramChatId))
-                await ProcessarPasta();
+            await ProcessarPasta(() => _folderManager.InitializeJob(pasta, grupo.Id, grupo.BotToken, (string)m["parentId"] ?? $"group_{grupo.Id}", grupo.TelegramChatId));
         }
 
-        private async Task ProcessarPasta()
+        // Os avisos do gerenciador chegam à página durante todo o pedido (mapeamento e envio)
+        private async Task ProcessarPasta(Func<Task<bool>> iniciar = null)
         {
             Action<string> status = s => Script($"window.driveInstance.showToast({JsonConvert.SerializeObject(s)});");
             Action<string, string> erro = (t, s) => Erro(t + ": " + s);
             _folderManager.OnStatusUpdate += status;
             _folderManager.OnError += erro;
-            try { await _folderManager.ProcessJob(); }
+            try { if (iniciar == null || await iniciar()) await _folderManager.ProcessJob(); }
             finally
             {
                 _folderManager.OnStatusUpdate -= status;

@@ -183,9 +183,10 @@ namespace MelteTec.Services
             OnProgressChanged?.Invoke(status);
         }
 
-        public void NotifyForce()
+        public void NotifyForce(TransferStatus status = null)
         {
-            if (CurrentUpload != null) Notify(CurrentUpload);
+            status = status ?? CurrentUpload;
+            if (status != null) Notify(status);
         }
 
         public static string FormatBytes(long bytes)

@@ -105,7 +105,7 @@ namespace MelteTec.Services
                         statusSnap.BytesTransferred = file.FileParts.Where(p => state.CompletedPositions.Contains(p.position)).Sum(p => p.part_size);
                         statusSnap.Percent = (int)((double)statusSnap.BytesTransferred / file.FileSize * 100);
                     }
-                    TransferManager.Instance.NotifyForce();
+                    TransferManager.Instance.NotifyForce(statusSnap);
                 }
             }
 
