@@ -21,5 +21,5 @@ trap 'kill $SERVER 2>/dev/null' EXIT
 sleep 1
 
 URL="http://127.0.0.1:$PORT"
-APP=(mono src/bin/Debug/net48/ZalriTia.exe --ServerUrl "$URL" --CdnUrl "$URL/cdn" --TelegramApiUrl "$URL/telegram")
+APP=(mono src/bin/Debug/net48/ZalriTia.exe --ServerUrl "$URL" --CdnUrl "$URL/cdn" --TelegramApiUrl "$URL/telegram" --InternetCheckUrl "$URL/")
 if [ -n "${DISPLAY:-}" ]; then "${APP[@]}"; else xvfb-run -a -s "-screen 0 1280x1024x24" "${APP[@]}"; fi

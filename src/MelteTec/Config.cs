@@ -20,6 +20,7 @@ namespace MelteTec
         public static string API_URL => urlMain + "/api/v1/drive";
         public static string API_URL_NAV => urlMain + "/app/desktop/v2.0/drive";
         public static string TelegramApiUrl => Settings.Default.TelegramApiUrl;
+        public static string InternetCheckUrl => Settings.Default.InternetCheckUrl;
 
         public static readonly string SERVICE_NAME = "TelegramDrive";
         public static readonly string homePageBriwser = "/app/desktop/v1.1/browser/home";

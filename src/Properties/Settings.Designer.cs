@@ -190,5 +190,17 @@ namespace MelteTec.Properties {
                 this["TelegramApiUrl"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://1.1.1.1")]
+        public string InternetCheckUrl {
+            get {
+                return ((string)(this["InternetCheckUrl"]));
+            }
+            set {
+                this["InternetCheckUrl"] = value;
+            }
+        }
     }
 }

@@ -119,7 +119,7 @@ namespace MelteTec.Services
             try
             {
                 // Check connectivity via Cloudflare DNS (highly stable)
-                var response = await _httpClient.GetAsync("https://1.1.1.1");
+                var response = await _httpClient.GetAsync(Config.InternetCheckUrl);
                 return response.IsSuccessStatusCode;
             }
             catch { return false; }

@@ -60,11 +60,17 @@ namespace StandIn
             }
             s.Port = port;
             s.BaseUrl = "http://127.0.0.1:" + port;
-            s._listener = new HttpListener();
-            s._listener.Prefixes.Add(s.BaseUrl + "/");
-            s._listener.Start();
-            s.Loop();
+            s.Listen();
             return s;
+        }
+
+        // Atende no mesmo endereço (também depois de Stop, com o mesmo estado)
+        public void Listen()
+        {
+            _listener = new HttpListener();
+            _listener.Prefixes.Add(BaseUrl + "/");
+            _listener.Start();
+            Loop(_listener);
         }
 
         public void Stop()
@@ -86,17 +92,17 @@ namespace StandIn
             }
             var s = Start(port, data, cdn);
             Console.WriteLine($"Stand-in server on {s.BaseUrl}/ (data: {data}, cdn: {s.CdnFolder})");
-            Console.WriteLine($"  ServerUrl = {s.BaseUrl}, CdnUrl = {s.BaseUrl}/cdn, TelegramApiUrl = {s.BaseUrl}/telegram");
+            Console.WriteLine($"  ServerUrl = {s.BaseUrl}, CdnUrl = {s.BaseUrl}/cdn, TelegramApiUrl = {s.BaseUrl}/telegram, InternetCheckUrl = {s.BaseUrl}/");
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }
 
-        private async void Loop()
+        private async void Loop(HttpListener listener)
         {
-            while (_listener.IsListening)
+            while (listener.IsListening)
             {
                 HttpListenerContext ctx;
-                try { ctx = await _listener.GetContextAsync(); }
+                try { ctx = await listener.GetContextAsync(); }
                 catch { return; }
                 _ = Task.Run(() => Handle(ctx));
             }
@@ -114,6 +120,7 @@ namespace StandIn
                 else if (path == "/firmware/api/decrypt" && c.Request.HttpMethod == "POST") FirmwareKey(c);
                 else if (path.StartsWith("/app/desktop/v2.0/drive")) Html(c, "IXRIRIO Drive", "Drive");
                 else if (path.StartsWith("/app/desktop/v1.1/browser/home")) Html(c, "ZalriTia Browser", "Browser home");
+                else if (path == "/") Html(c, "Stand-in server", "OK");   // InternetCheckUrl: a página inicial responde, como 1.1.1.1
                 else Json(c, 404, new { message = "Not found" });
             }
             catch (Exception ex)

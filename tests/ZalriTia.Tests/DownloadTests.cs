@@ -91,9 +91,12 @@ namespace ZalriTia.Tests
             Settings.Default.SaveFolder = pasta;
 
             bool pausar = false;
+            int feitasAntes = 0;  // pausa numa parte nova, não no retrato das já baixadas
+            var snaps = new List<string>();
             Action<TransferStatus> h = s =>
             {
-                if (pausar && s.Type == "download" && s.FileId == id && s.Status == "uploading" && s.BytesTransferred > 0) { pausar = false; DownloadManager.Instance.PausarDownload(id); }
+                if (s.FileId == id) lock (snaps) snaps.Add(s.Type + "|" + s.CurrentPart + "|" + s.BytesTransferred);
+                if (pausar && s.Type == "download" && s.FileId == id && s.Status == "uploading" && s.CurrentPart > feitasAntes) { pausar = false; DownloadManager.Instance.PausarDownload(id); }
             };
             TransferManager.Instance.OnProgressChanged += h;
             var (drive, wv) = Dialogs.Drive();
@@ -119,8 +122,11 @@ namespace ZalriTia.Tests
                 // Retoma e pausa outra vez: o estado anterior fica no .bak
                 pausar = true;
                 antes = TransferManager.Instance.CurrentDownload;
+                feitasAntes = primeiras.Count;
+                lock (snaps) snaps.Clear();
                 Views.Deliver(wv, Download(id));
                 Ui.WaitUntil(parado, 30000, "second pause");
+                lock (snaps) Assert.Contains($"download|{primeiras.Count}|{primeiras.Count * 32 * 1024}", snaps);  // o retrato das partes já no disco
                 Assert.True(feitas().Count > primeiras.Count);
                 Assert.True(File.Exists(StateFile(id) + ".bak"));
 
@@ -136,6 +142,41 @@ namespace ZalriTia.Tests
             finally
             {
                 TransferManager.Instance.OnProgressChanged -= h;
+                Ui.Run(() => drive.Close());
+            }
+        }
+
+        // Servidor parado no meio de um download, com a InternetCheckUrl num outro stand-in que responde: a página mostra
+        // "servidor indisponível" (não "sem internet"); de volta, "Conectado"
+        [Fact]
+        public async Task ServerStoppedDuringADownloadShowsItUnavailableThenConnected()
+        {
+            int id = await Seed("net_" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".bin", Bytes(8 * 32 * 1024, 16), 32 * 1024);
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            var internet = await Task.Run(() => StandIn.StandInServer.Start(0, Path.Combine(dir, "data.json"), Path.Combine(dir, "cdn")));
+            Settings.Default.InternetCheckUrl = internet.BaseUrl + "/";
+            Settings.Default.SaveFolder = Dialogs.TempDir();
+            bool parar = true, voltou = false;
+            Action<TransferStatus> h = s => { if (parar && s.Type == "download" && s.FileId == id && s.BytesTransferred > 0) { parar = false; Server.Stop(); } };
+            TransferManager.Instance.OnProgressChanged += h;
+            var (drive, wv) = Dialogs.Drive();
+            try
+            {
+                string estado = "window.dispatchEvent(new CustomEvent('network-status', { detail: {\"online\":";
+                Views.Deliver(wv, Download(id));
+                Assert.StartsWith(estado + "false,\"message\":" + JsonConvert.SerializeObject(Resources.Msg_ZalriTia_server_unavailable + ". ").TrimEnd('"'), Views.WaitScript(wv, estado + "false"));
+                int online = wv.CoreWebView2.ScriptsRun.Count(s => s.StartsWith(estado + "true"));
+                Server.Listen();
+                voltou = true;
+                Views.WaitScript(wv, estado + "true,\"message\":\"Conectado\"}", online, 40000);
+                Ui.WaitUntil(() => TransferManager.Instance.CurrentDownload.Status != "uploading", 30000, "download ended");
+            }
+            finally
+            {
+                TransferManager.Instance.OnProgressChanged -= h;
+                if (!parar && !voltou) Server.Listen();
+                Settings.Default.InternetCheckUrl = Server.BaseUrl + "/";
+                internet.Stop();
                 Ui.Run(() => drive.Close());
             }
         }

@@ -23,6 +23,7 @@ namespace ZalriTia.Tests
             Settings.Default.ServerUrl = Server.BaseUrl;
             Settings.Default.CdnUrl = Server.BaseUrl + "/cdn";
             Settings.Default.TelegramApiUrl = Server.BaseUrl + "/telegram";
+            Settings.Default.InternetCheckUrl = Server.BaseUrl + "/";
             // Sem internet: a lista do AdBlocker já no lugar (senão ele tentaria baixá-la de easylist.to)
             Directory.CreateDirectory(MelteTec.Config.extraPathEnd);
             if (!File.Exists(MelteTec.Config.extraPathEnd + "easylist.txt"))
