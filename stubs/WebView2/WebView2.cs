@@ -46,8 +46,10 @@ namespace Microsoft.Web.WebView2.WinForms
             return _init ?? (_init = Inicializar(environment));
         }
 
+        // Como o controle real, a inicialização termina depois (a continuação volta à thread da UI mais tarde)
         private async Task Inicializar(CoreWebView2Environment env)
         {
+            await Task.Yield();
             env = env ?? await CoreWebView2Environment.CreateAsync();
             var core = new CoreWebView2(env, this);
             core.WebMessageReceived += (s, e) => WebMessageReceived?.Invoke(this, e);
@@ -76,6 +78,19 @@ namespace Microsoft.Web.WebView2.WinForms
         {
             get => _zoom;
             set { if (_zoom == value) return; _zoom = value; ZoomFactorChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        // Fundo transparente (sobre um vídeo, como no FrmMediaPlayer): cobre só uma faixa embaixo, a linha de entrada e as
+        // últimas linhas da lista, e o que está por baixo aparece
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            if (DefaultBackgroundColor.A == 0)
+            {
+                int faixa = Math.Min(height, _entrada.Height + 4 * _lista.ItemHeight);
+                y += height - faixa;
+                height = faixa;
+            }
+            base.SetBoundsCore(x, y, width, height, specified);
         }
 
         public bool CanGoBack => CoreWebView2?.CanGoBack ?? false;

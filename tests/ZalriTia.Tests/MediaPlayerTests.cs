@@ -134,7 +134,8 @@ namespace ZalriTia.Tests
             finally { Ui.Run(() => { player?.Close(); drive.Close(); }); }
         }
 
-        // Vídeo local pela página do drive: o tempo avança, TOGGLE_PLAY pausa, SEEK move, VOLUME muda; fechar para o servidor
+        // Vídeo local pela página do drive: um arquivo que não existe mostra o erro do libvlc no player (o programa continua);
+        // o tempo avança, TOGGLE_PLAY pausa, SEEK move, VOLUME muda; fechar para o servidor
         [Fact]
         public void LocalVideoFromTheDrivePagePlaysPausesAndSeeks()
         {
@@ -142,6 +143,12 @@ namespace ZalriTia.Tests
             FrmMediaPlayer player = null;
             try
             {
+                Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "openLocalVideo", path = "none.mp4" }));
+                Ui.WaitUntil(() => (player = Application.OpenForms.OfType<FrmMediaPlayer>().FirstOrDefault(f => f.Visible)) != null, 30000, "player");
+                Views.WaitScript(Views.Ready(player), "window.playerControls.alert('error', ");
+                Assert.True(Ui.Run(() => drive.Visible));
+                Ui.Run(() => player.Close());
+
                 var pv = Play(wv, new { action = "openLocalVideo", path = Clip() }, out player);
                 int port = new Uri(Ui.Run(() => pv.CoreWebView2.Source)).Port;
                 Assert.True(Responde(port));
