@@ -189,7 +189,9 @@ namespace ZalriTia.Tests
                 await d.StartAsync();
                 Assert.Equal(Path.Combine(dir, key), d.FilePath);
 
-                form = Ui.Run(() => { var f = new DownloadCompletedFormSam(d); f.Show(); return f; });
+                // O Load do formulário já inicia o trabalho que chama Invoke: sob Mono, a janela criada antes (Handle) evita que o
+                // Invoke dessa thread rode fora da thread da UI enquanto o Show ainda cria a janela
+                form = Ui.Run(() => { var f = new DownloadCompletedFormSam(d); _ = f.Handle; f.Show(); return f; });
                 string output = Path.Combine(dir, key.Replace(".zip.enc4", " (1).zip"));
                 Ui.WaitUntil(() => Ctl<TextBox>(form, "txtPath").Text == output, 30000, "decrypt");
                 Assert.Equal(data, File.ReadAllBytes(output));
