@@ -16,7 +16,7 @@ static class SamDemo
         var d = new HttpMultiThreadDownloader(a[0] + "/cdn/SM-A515F_1_20240115093000_st4nd1n0ab_fac.zip.enc4", a[1], 4);
         d.StartAsync().Wait();
         var f = new MelteTec.DownloadCompletedFormSam(d);
-        var h = f.Handle; // a janela antes do Load: sob o Mono o Invoke do worker do Load rodaria no próprio worker
+        _ = f.Handle; // a janela antes do Load: sob o Mono o Invoke do worker do Load rodaria no próprio worker
         Application.Run(f);
     }
 }
