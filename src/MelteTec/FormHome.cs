@@ -41,17 +41,17 @@ namespace MelteTec
             Controls.Add(lblTitulo);
 
             AdicionarBotao("Drive", async () => await AbrirDrive());
-            AdicionarBotao("Browser", () => new FrmNavegadorWeb(Config.urlMain + Config.homePageBriwser, "").Show());
-            AdicionarBotao("YouTube Downloader", () => new FrmYoutubeDownloader().Show());
-            AdicionarBotao("Hash Verifier", () => new FrmHashTool().Show());
-            AdicionarBotao("Samsung Decrypt", () => new DecryptManualFormSam().Show());
+            AdicionarBotao("Browser", async () => new FrmNavegadorWeb(Config.urlMain + Config.homePageBriwser, "").Show());
+            AdicionarBotao("YouTube Downloader", async () => new FrmYoutubeDownloader().Show());
+            AdicionarBotao("Hash Verifier", async () => new FrmHashTool().Show());
+            AdicionarBotao("Samsung Decrypt", async () => new DecryptManualFormSam().Show());
             AdicionarBotao("Upload", async () =>
             {
                 if (await GarantirLogin()) new FrmUploadTeste().Show();
             });
         }
 
-        private void AdicionarBotao(string texto, Action acao)
+        private void AdicionarBotao(string texto, Func<Task> acao)
         {
             var btn = new Button
             {
@@ -66,9 +66,9 @@ namespace MelteTec
                 Cursor = Cursors.Hand
             };
             btn.FlatAppearance.BorderColor = ColorTranslator.FromHtml("#3B82F6");
-            btn.Click += (s, e) =>
+            btn.Click += async (s, e) =>
             {
-                try { acao(); }
+                try { await acao(); }
                 catch (Exception ex) { ErrorLogger.Log(ex); MsgBox.Show(this, ex.Message, Resources.Erro, MessageBoxButtons.OK, MessageBoxIcon.Error); }
             };
             _painel.Controls.Add(btn);

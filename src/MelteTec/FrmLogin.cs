@@ -279,6 +279,7 @@ namespace MelteTec
         // LÓGICA DE LOGIN COM 2FA
         private async void btnLogin_Click(object sender, EventArgs e)
         {
+            if (!btnLogin.Enabled) return; // Enter durante um pedido em curso
             lblStatus.Text = "";
             try
             {
@@ -426,6 +427,7 @@ namespace MelteTec
         private async void lnkReenviar_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             if (_segundosRestantes > 0) return; // Previne cliques duplos enquanto o timer roda
+            _segundosRestantes = 60; // e enquanto o pedido de reenvio corre (a contagem recomeça depois)
 
             try
             {

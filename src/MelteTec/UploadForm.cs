@@ -22,6 +22,8 @@ namespace MelteTec
         {
             InitializeComponent();
             this.Load += FrmUploadTeste_Load;
+            _folderManager.OnStatusUpdate += (status) =>
+                lblStatus.Invoke((MethodInvoker)(() => lblStatus.Text = status));
         }
 
         private async void FrmUploadTeste_Load(object sender, EventArgs e)
@@ -80,6 +82,7 @@ namespace MelteTec
         {
             if (string.IsNullOrEmpty(_caminhoArquivoSelecionado)) return;
             if (cbGrupos.SelectedItem == null) return;
+            string caminho = _caminhoArquivoSelecionado; // o arquivo deste envio, mesmo que outro seja selecionado durante ele
 
             // Configurações de Performance de Rede
             ServicePointManager.DefaultConnectionLimit = 20;
@@ -100,8 +103,8 @@ namespace MelteTec
                 lblStatus.Text = "Calculando SHA256 para verificação...";
 
                 // Rodando em Task separada para não travar a UI no cálculo
-                string fileHash = await Task.Run(() => uploader.CalculateSHA256(_caminhoArquivoSelecionado));
-                FileInfo infoArquivo = new FileInfo(_caminhoArquivoSelecionado);
+                string fileHash = await Task.Run(() => uploader.CalculateSHA256(caminho));
+                FileInfo infoArquivo = new FileInfo(caminho);
                 long totalSize = infoArquivo.Length;
 
                 long LIMITE_THROTTLING = 3 * 1024 * 1024; // 3MB
@@ -129,7 +132,7 @@ namespace MelteTec
                 else
                 {
                     lblStatus.Text = "Arquivo novo. Registrando...";
-                    registroArquivo = await uploader.PrepararUpload(_caminhoArquivoSelecionado, grupo.Id, parentId);
+                    registroArquivo = await uploader.PrepararUpload(caminho, grupo.Id, parentId);
                 }
 
                 // 3. Loop de Upload
@@ -153,7 +156,7 @@ namespace MelteTec
                             try
                             {
                                 await uploader.ProcessarParte(
-                                   _caminhoArquivoSelecionado,
+                                   caminho,
                                    partIndex,
                                    registroArquivo,
                                    grupo.TelegramChatId
@@ -222,9 +225,6 @@ namespace MelteTec
                 if (confirm == DialogResult.Yes)
                 {
                     // Se sim, apenas inicia o processamento do que já existe
-                    _folderManager.OnStatusUpdate += (status) =>
-                        lblStatus.Invoke((MethodInvoker)(() => lblStatus.Text = status));
-
                     await _folderManager.ProcessJob();
                     return;
                 }
@@ -254,10 +254,7 @@ namespace MelteTec
 
                     if (iniciou)
                     {
-                        // 4. Inscreve na notificação de status e começa a upar
-                        _folderManager.OnStatusUpdate += (status) =>
-                            lblStatus.Invoke((MethodInvoker)(() => lblStatus.Text = status));
-
+                        // 4. Começa a upar (o status chega pelo assinante do construtor)
                         await _folderManager.ProcessJob();
                     }
                 }

@@ -193,7 +193,7 @@ namespace ZalriTia.Tests
             try
             {
                 Views.Deliver(wv, Download(id));
-                Assert.Contains("Parte 2 corrompida após 3 tentativas.", Views.WaitScript(wv, "window.driveInstance.alert("));
+                Assert.Contains("Parte 2 falhou após 3 tentativas: MD5 não confere", Views.WaitScript(wv, "window.driveInstance.alert("));
                 Assert.Equal("error", TransferManager.Instance.CurrentDownload.Status);
                 Assert.Equal(new List<int> { 1 }, JsonConvert.DeserializeObject<DownloadState>(File.ReadAllText(StateFile(id))).CompletedPositions);
             }

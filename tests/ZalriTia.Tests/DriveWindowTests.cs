@@ -70,6 +70,7 @@ namespace ZalriTia.Tests
             {
                 var wv = Views.Ready(drive);
                 Views.Deliver(wv, $"{{\"action\":\"uploadFiles\",\"groupId\":{g.Id},\"paths\":[{Newtonsoft.Json.JsonConvert.SerializeObject(path)}]}}");
+                Assert.Contains(path, Dialogs.Close(DialogResult.Yes)); // caminhos vindos da página: o usuário confirma
                 Ui.WaitUntil(() => wv.CoreWebView2.ScriptsRun.Any(js => js.StartsWith("window.driveInstance.onTransferProgress(") && js.Contains("\"Status\":\"completed\"")), what: "upload completed on the page");
                 StandIn.DriveFile arquivo = null;
                 Ui.WaitUntil(() => { lock (DriveServer.Server.Sync) arquivo = DriveServer.Server.Files.FirstOrDefault(f => f.name == Path.GetFileName(path) && f.thumbnail_id != null); return arquivo != null; }, what: "file and icon on the server");

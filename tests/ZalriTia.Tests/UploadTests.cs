@@ -88,11 +88,14 @@ namespace ZalriTia.Tests
             Ui.WaitUntil(() => C("lblStatus").Text == "Pronto.", what: "groups");
             Assert.Equal(new[] { "Arquivos", "Mídia" }, Ui.Run(() => combo.Items.Cast<object>().Select(combo.GetItemText).ToArray()));
 
+            string outro = Dialogs.NewFile(Dialogs.TempDir(), "outro.bin", 5000, 9);
+            var campo = typeof(FrmUploadTeste).GetField("_caminhoArquivoSelecionado", BindingFlags.Instance | BindingFlags.NonPublic);
             Ui.Run(() =>
             {
                 combo.SelectedIndex = 0;
-                typeof(FrmUploadTeste).GetField("_caminhoArquivoSelecionado", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, path);
+                campo.SetValue(form, path);
                 ((Button)C("btnUpload")).PerformClick();
+                campo.SetValue(form, outro); // outro arquivo selecionado durante o envio não entra nele
             });
             Assert.Equal("Upload Finalizado!", Dialogs.Close(DialogResult.OK, 120000));
             Ui.Run(() => form.Close());
@@ -131,7 +134,14 @@ namespace ZalriTia.Tests
             var (drive, wv) = Dialogs.Drive();
             try
             {
+                // Pedido de outra origem: ignorado; caminhos vindos da página: só com a confirmação do usuário
+                Ui.Run(() => wv.CoreWebView2.Navigate($"http://localhost:{new Uri(Server.BaseUrl).Port}/"));
+                Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "uploadFiles", groupId = 1, paths = new[] { "/tmp/de_outra_origem.bin" } }));
+                Ui.Run(() => wv.CoreWebView2.Navigate(Config.API_URL_NAV));
                 Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "uploadFiles", groupId = 1, paths = new[] { path } }));
+                Assert.Equal(path + "\n\n" + Resources.Msg_Do_you_wish_to_continue, Dialogs.Close(DialogResult.No));
+                Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "uploadFiles", groupId = 1, paths = new[] { path } }));
+                Assert.Contains(path, Dialogs.Close(DialogResult.Yes));
                 Ui.WaitUntil(() => { lock (snaps) return snaps.Contains("completed|" + (Config.CHUNK_SIZE + 1000)); }, 60000, "upload completed");
                 lock (snaps)
                 {
@@ -176,6 +186,7 @@ namespace ZalriTia.Tests
                 // Sem espaço
                 lock (Server.Sync) plan.storage_limit_bytes = Server.Files.Where(f => f.deleted_at == null).Sum(f => f.file_size);
                 Views.Deliver(wv, msg);
+                Assert.Contains(root, Dialogs.Close(DialogResult.Yes));
                 Assert.Equal(Resources.Msg_Your_account_is_out_of_storage_space, Dialogs.Close(DialogResult.OK));
                 lock (Server.Sync) Assert.DoesNotContain(Server.Folders, f => f.name == Path.GetFileName(root));
 
@@ -218,12 +229,46 @@ namespace ZalriTia.Tests
                 string raiz = Dialogs.TempDir();
                 Directory.CreateDirectory(Path.Combine(new[] { raiz }.Concat(Enumerable.Range(0, 15).Select(i => "n" + i)).ToArray()));
                 Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "uploadFolder", groupId = 1, path = raiz }));
+                Dialogs.Close(DialogResult.Yes);
                 Ui.WaitUntil(() => wv.CoreWebView2.ScriptsRun.Any(s => s.StartsWith("window.driveInstance.alert(") && s.Contains(Resources.Msg_folder_Maximum_14_levels)), 10000, "alert");
                 Assert.False(new FolderUploadManager().HasPendingJob());
             }
             finally
             {
                 restaurar();
+                Ui.Run(() => drive.Close());
+            }
+        }
+
+        [Fact]
+        public async Task FolderUploadWithARefusedFolderAndFileKeepsTheJobAndSendsNothingOutsideTheTree()
+        {
+            await DriveServer.SignIn();
+            string root = Path.Combine(Dialogs.TempDir(), "falha_" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            string dentro = "f_" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt";
+            Directory.CreateDirectory(Path.Combine(root, "d\\e"));           // nomes que o servidor recusa
+            Dialogs.NewFile(root, "a.txt", 3000, 5);
+            Dialogs.NewFile(root, "b\\c.txt", 2000, 6);
+            Dialogs.NewFile(Path.Combine(root, "d\\e"), dentro, 1000, 7);
+
+            var (drive, wv) = Dialogs.Drive();
+            try
+            {
+                Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "uploadFolder", groupId = 1, path = root }));
+                Dialogs.Close(DialogResult.Yes);
+                Views.WaitScript(wv, "window.driveInstance.reload()", timeoutMs: 60000);
+                lock (Server.Sync)
+                {
+                    var top = Server.Folders.Single(f => f.name == Path.GetFileName(root));
+                    Assert.Equal("a.txt", Server.Files.Single(f => f.folder_id == top.id).name);
+                    Assert.DoesNotContain(Server.Folders, f => f.name == "d\\e");
+                    Assert.DoesNotContain(Server.Files, f => f.name == dentro); // nem na raiz do grupo
+                }
+                Assert.True(new FolderUploadManager().HasPendingJob()); // o que falhou fica para a retomada
+            }
+            finally
+            {
+                new FolderUploadManager().CancelCurrentJob();
                 Ui.Run(() => drive.Close());
             }
         }

@@ -282,7 +282,7 @@ namespace MelteTec.Services
                     }
                 }
             }
-            catch { }
+            catch { CurrentToken = null; return false; } // sem rede/servidor: o token salvo fica para a próxima vez
 
             await LogoutAsync(); // esperado: o Save de LogoutAsync e o daqui não podem correr juntos
             Properties.Settings.Default.AuthToken = "";
@@ -347,7 +347,10 @@ namespace MelteTec.Services
                         if ((int)response.StatusCode >= 500 || response.StatusCode == System.Net.HttpStatusCode.Conflict)
                             throw new Exception($"{Properties.Resources.Msg_Temporary_error}: {errorContent}");
                         else
+                        {
+                            currentRetry = maxRetries; // fatal: não adianta retentar
                             throw new Exception($"Fatal error: {errorContent}");
+                        }
                     }
                 }
                 catch
@@ -419,15 +422,15 @@ namespace MelteTec.Services
         }
         public static async Task<FileRecord> GetFileDetails(int fileId)
         {
-            _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", CurrentToken);
+            using (var response = await _client.SendAsync(CreateRequest(HttpMethod.Get, $"files/{fileId}")))
+            {
+                var json = await response.Content.ReadAsStringAsync();
 
-            var response = await _client.GetAsync($"files/{fileId}");
-            var json = await response.Content.ReadAsStringAsync();
+                if (response.IsSuccessStatusCode)
+                    return JsonConvert.DeserializeObject<FileRecord>(json);
 
-            if (response.IsSuccessStatusCode)
-                return JsonConvert.DeserializeObject<FileRecord>(json);
-
-            throw new Exception($"{Properties.Resources.Msg_Error_retrieving_file_details}: {response.ReasonPhrase}");
+                throw new Exception($"{Properties.Resources.Msg_Error_retrieving_file_details}: {response.ReasonPhrase}");
+            }
         }
 
         // ----------------------------------------------------------------
@@ -442,16 +445,13 @@ namespace MelteTec.Services
             {
                 try
                 {
-                    var json = JsonConvert.SerializeObject(payload);
-                    var content = new StringContent(json, Encoding.UTF8, "application/json");
+                    using (var response = await _client.SendAsync(CreateRequest(HttpMethod.Post, "folders", payload)))
+                    {
+                        if (response.IsSuccessStatusCode)
+                            return JsonConvert.DeserializeObject<FolderResponse>(await response.Content.ReadAsStringAsync());
 
-                    _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", CurrentToken);
-                    var response = await _client.PostAsync("folders", content);
-
-                    if (response.IsSuccessStatusCode)
-                        return JsonConvert.DeserializeObject<FolderResponse>(await response.Content.ReadAsStringAsync());
-
-                    throw new Exception($"Status {response.StatusCode}");
+                        throw new Exception($"Status {response.StatusCode}");
+                    }
                 }
                 catch
                 {

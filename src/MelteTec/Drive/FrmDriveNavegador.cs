@@ -110,6 +110,8 @@ namespace MelteTec
             string action = null;
             try
             {
+                // Só a página do drive (a origem de Config.API_URL_NAV) faz pedidos
+                if (new Uri(e.Source).GetLeftPart(UriPartial.Authority) != new Uri(Config.API_URL_NAV).GetLeftPart(UriPartial.Authority)) return;
                 var msg = JObject.Parse(e.WebMessageAsJson.StartsWith("\"") ? e.TryGetWebMessageAsString() : e.WebMessageAsJson);
                 action = (string)msg["action"];
                 if (action == null || !Acoes.TryGetValue(action, out var acao)) return;
@@ -156,6 +158,8 @@ namespace MelteTec
                     arquivos = ofd.FileNames;
                 }
             }
+            // Caminhos vindos da página: o usuário confirma antes de enviar
+            else if (!MsgBox.Ask(this, string.Join("\n", arquivos) + "\n\n" + Resources.Msg_Do_you_wish_to_continue)) return;
 
             TransferManager.Instance.ResetSession(arquivos.Length, arquivos.Sum(a => new FileInfo(a).Length));
             foreach (var arquivo in arquivos)
@@ -184,6 +188,7 @@ namespace MelteTec
                     pasta = fbd.SelectedPath;
                 }
             }
+            else if (!MsgBox.Ask(this, pasta + "\n\n" + Resources.Msg_Do_you_wish_to_continue)) return;
             await ProcessarPasta(() => _folderManager.InitializeJob(pasta, grupo.Id, grupo.BotToken, (string)m["parentId"] ?? $"group_{grupo.Id}", grupo.TelegramChatId));
         }
 

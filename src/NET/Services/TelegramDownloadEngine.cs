@@ -27,6 +27,7 @@ namespace MelteTec.Services
         {
             if (!File.Exists(state.LocalPath))
             {
+                state.CompletedPositions.Clear(); // arquivo novo: nenhuma parte está nele
                 using (FileStream fs = new FileStream(state.LocalPath, FileMode.Create))
                 {
                     fs.SetLength(file.FileSize);
@@ -51,7 +52,9 @@ namespace MelteTec.Services
                     break;
                 }
 
-                if (state.CompletedPositions.Contains(part.position))
+                bool jaBaixada;
+                lock (state) jaBaixada = state.CompletedPositions.Contains(part.position);
+                if (jaBaixada)
                 {
                     continue;
                 }
@@ -104,7 +107,7 @@ namespace MelteTec.Services
                     var val = JsonConvert.DeserializeObject<dynamic>(await (await _client.GetAsync(requestUri, ct)).Content.ReadAsStringAsync());
                     string filePath = val.result.file_path;
                     string requestUri2 = Config.TelegramApiUrl + "/file/bot" + _botToken + "/" + filePath;
-                    byte[] bytes = await _client.GetByteArrayAsync(requestUri2);
+                    byte[] bytes = await (await _client.GetAsync(requestUri2, ct)).EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync();
                     ct.ThrowIfCancellationRequested();
                     using (MD5 mD = MD5.Create())
                     {
@@ -137,10 +140,9 @@ namespace MelteTec.Services
                 }
                 catch (Exception ex)
                 {
-                    _ = ex;
                     if (i == retries - 1)
                     {
-                        throw new Exception($"Parte {part.position} corrompida após {retries} tentativas.");
+                        throw new Exception($"Parte {part.position} falhou após {retries} tentativas: {ex.Message}", ex);
                     }
                     await Task.Delay(2000, ct);
                 }

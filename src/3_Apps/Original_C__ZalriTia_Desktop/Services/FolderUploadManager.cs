@@ -141,7 +141,7 @@ namespace MelteTec.Services
                     {
                         totalBytes += new FileInfo(m.LocalPath).Length;
                     }
-                    if (limits != null && !limits.Plan.Is_Unlimited)
+                    if (limits != null && !limits.Plan.Is_Unlimited && File.Exists(m.LocalPath))
                     {
                         // Verificação de tamanho máximo de arquivo (Limit.Files.MaxSingleSizeBytes)
                         // O ideal é passar o objeto 'Limits' inteiro, mas passar o valor do arquivo é mais rápido
@@ -171,7 +171,7 @@ namespace MelteTec.Services
                     int remaining_Used_count = limits.Files.LimitCount;
 
                     // VERIFICAÇÃO 2: Contagem de arquivos (Soma do que ja tem + o que to tentando subir)
-                    if (current_used_count + filesToUpload.Count >= remaining_Used_count)
+                    if (current_used_count + filesToUpload.Count > remaining_Used_count)
                     {
                         MessageBox.Show(
                             $"{Properties.Resources.Msg_Your_account_has_reached_its_file_limit} {current_used_count + filesToUpload.Count}/{remaining_Used_count}. {Properties.Resources.Msg_Upgrade_your_plan_to_continue}",
@@ -206,6 +206,7 @@ namespace MelteTec.Services
                 {
                     var parentMapped = _state.Items.FirstOrDefault(x => x.LocalPath == folder.ParentLocalPath);
                     if (parentMapped != null && !string.IsNullOrEmpty(parentMapped.RemoteId)) currentRemoteParentId = parentMapped.RemoteId;
+                    else continue; // pasta-mãe não criada: fica para a retomada
                 }
 
                 try
@@ -224,7 +225,10 @@ namespace MelteTec.Services
 
                     if (folder.Depth == 0) TransferManager.Instance.NotifyFolderCreated(createdFolder);
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    OnStatusUpdate?.Invoke($"Error in {folder.Name}: {ex.Message}");
+                }
             }
 
             // 2. NOVO MOTOR REATIVO DO ENVIO PARALELO
@@ -235,6 +239,8 @@ namespace MelteTec.Services
 
                 if (parentMapped != null && !string.IsNullOrEmpty(parentMapped.RemoteId))
                     parentId = parentMapped.RemoteId;
+                else if (parentMapped != null)
+                    continue; // pasta não criada: o arquivo fica para a retomada
 
                 try
                 {
@@ -248,8 +254,12 @@ namespace MelteTec.Services
                 }
             }
 
-            OnStatusUpdate?.Invoke(Properties.Resources.Msg_Concluido + "!");
-            CancelCurrentJob();
+            // Só termina o trabalho quando tudo foi criado; senão o estado fica para a retomada
+            if (_state.Items.All(x => x.IsCreated))
+            {
+                OnStatusUpdate?.Invoke(Properties.Resources.Msg_Concluido + "!");
+                CancelCurrentJob();
+            }
         }
 
         // --- UPLOAD DE ARQUIVO (SUPORTE RESUME + PARALELISMO) ---
