@@ -191,6 +191,7 @@ namespace MelteTec
             }
             catch (Exception ex)
             {
+                if (this.IsDisposed) return; // Janela fechada durante o cálculo: não há mais página para avisar
                 webView.ExecuteScriptAsync($"alert('{MelteTec.Properties.Resources.Msg_ErroCalcular}: {ex.Message.Replace("'", "")}'); resetUI();");
             }
             finally

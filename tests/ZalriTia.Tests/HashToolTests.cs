@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using MelteTec;
 using Xunit;
@@ -34,6 +35,26 @@ namespace ZalriTia.Tests
                 Assert.StartsWith("showManualCompareResult(false", Views.WaitScript(wv, "showManualCompareResult(", skip: 1));
             }
             finally { Ui.Run(() => form.Close()); File.Delete(path); }
+        }
+
+        [Fact]
+        public void ClosingWhileHashingSendsNoErrorToTheClosedPage()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "hash-" + Guid.NewGuid() + ".bin");
+            using (var fs = File.Create(path)) fs.SetLength(40 << 20); // o 1º progresso vem aos 20 MB, segundos depois
+            var calculating = typeof(FrmHashTool).GetField("_isCalculating", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            var form = Ui.Run(() => { var f = new FrmHashTool(path); f.Show(); return f; });
+            try
+            {
+                var wv = Views.Ready(form);
+                Views.Deliver(wv, "READY");
+                Views.WaitScript(wv, "prepareUI(");
+                Ui.Run(() => form.Close());
+                Ui.WaitUntil(() => !(bool)calculating.GetValue(form), 60000, "hashing to stop");
+                Assert.DoesNotContain(wv.CoreWebView2.ScriptsRun, s => s.StartsWith("alert("));
+            }
+            finally { File.Delete(path); }
         }
     }
 }
