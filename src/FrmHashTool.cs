@@ -192,7 +192,7 @@ namespace MelteTec
             catch (Exception ex)
             {
                 if (this.IsDisposed) return; // Janela fechada durante o cálculo: não há mais página para avisar
-                webView.ExecuteScriptAsync($"alert('{MelteTec.Properties.Resources.Msg_ErroCalcular}: {ex.Message.Replace("'", "")}'); resetUI();");
+                webView.ExecuteScriptAsync($"alert('{MelteTec.Properties.Resources.Msg_ErroCalcular}: {EscaparJs(ex.Message)}'); resetUI();");
             }
             finally
             {
@@ -290,8 +290,8 @@ namespace MelteTec
                                     this.Invoke((MethodInvoker)(() => webView.ExecuteScriptAsync($"showFileCompareResult({match.ToString().ToLower()}, '{EscaparJs(Path.GetFileName(file2Path))}');")));
                                 }
                             }
-                            catch { 
-                                this.Invoke((MethodInvoker)(() => webView.ExecuteScriptAsync("hideComparingLoader();")));
+                            catch (Exception ex) { 
+                                this.Invoke((MethodInvoker)(() => webView.ExecuteScriptAsync($"alert('{MelteTec.Properties.Resources.Msg_ErroCalcular}: {EscaparJs(ex.Message)}'); hideComparingLoader();")));
                             }
                         });
                     }
@@ -314,7 +314,7 @@ namespace MelteTec
         }
 
         // Escapa texto para uso dentro de literal JS entre aspas simples
-        private static string EscaparJs(string s) { return (s ?? "").Replace("\\", "\\\\").Replace("'", "\\'"); }
+        private static string EscaparJs(string s) { return (s ?? "").Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n"); }
 
         private string FormatBytes(long bytes) { string[] s = { "B", "KB", "MB", "GB", "TB" }; double len = bytes; int order = 0; while (len >= 1024 && order < s.Length - 1) { order++; len = len / 1024; } return $"{len:0.##} {s[order]}"; }
         [DllImport("Gdi32.dll", EntryPoint = "CreateRoundRectRgn")] private static extern IntPtr CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
