@@ -32,7 +32,7 @@ namespace MelteTec
 
         public void Start()
         {
-            if (this.Visible) return;
+            if (_animTimer.Enabled) return; // Já animando (o controle nasce visível: a visibilidade não diz isso)
             this.Visible = true;
             this.BringToFront(); // Garante que a barra apareça por cima de tudo
             _animTimer.Start();
