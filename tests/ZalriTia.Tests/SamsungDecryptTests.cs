@@ -97,6 +97,22 @@ namespace ZalriTia.Tests
         static System.Collections.Generic.IEnumerable<Control> Descend(Control c) =>
             c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descend(x)));
 
+        /// <summary>O diálogo de um download terminado (o arquivo já na pasta).</summary>
+        static DownloadCompletedFormSam Finished(string path) =>
+            new DownloadCompletedFormSam(new HttpMultiThreadDownloader(Config.cdnUrl + "/" + Path.GetFileName(path), path, 4));
+
+        /// <summary>Um diálogo na fila atrás do que trabalha (um arquivo comum: só aparece).</summary>
+        static DownloadCompletedFormSam Queued(string dir)
+        {
+            string other = Path.Combine(dir, "notes.txt");
+            File.WriteAllText(other, "notas");
+            var next = Ui.Run(() => Finished(other));
+            DownloadCompletedFormSam.fileDecrypt.Add(next);
+            return next;
+        }
+
+        static void Unqueue(DownloadCompletedFormSam next) => Ui.Run(() => { DownloadCompletedFormSam.fileDecrypt.Remove(next); next.Dispose(); });
+
         [Fact]
         public async Task DecryptsAPickedCopyWithTheServerKeyAndDeletesIt()
         {
@@ -203,6 +219,38 @@ namespace ZalriTia.Tests
                 Ui.Run(() => Application.OpenForms.OfType<FrmHashTool>().Single().Close());
             }
             finally { sam.Delete = false; Ui.Run(() => form?.Close()); File.Delete(onCdn); Directory.Delete(dir, true); }
+        }
+
+        [Fact]
+        public void AFinishedDownloadTheServerRefusesLetsTheQueueGoOn()
+        {
+            string dir = Dialogs.TempDir(), key = "SM-Q" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
+            string path = Path.Combine(dir, key), url = Settings.Default.ServerUrl, cache = Config.samsungPath + "\\" + key + ".dll";
+            MakeFirmware(path, key, register: false);
+            Form1.settingsMain[0].Samsungs[0].Decrypt = true;
+            void Refused(string expected)
+            {
+                var next = Queued(dir);
+                DownloadCompletedFormSam form = null;
+                try
+                {
+                    // A recusa é uma caixa modal dentro do Load: o Show é postado
+                    Ui.Post(() => { form = Finished(path); _ = form.Handle; form.Show(); });
+                    Assert.Contains(expected, CloseMessage());
+                    Ui.WaitUntil(() => next.Visible, what: "queued dialog");
+                }
+                finally { Ui.Run(() => form?.Close()); Unqueue(next); }
+            }
+            try
+            {
+                Refused(Resources.Msg_Failed_to_authorize_Samsung + " (404)");
+                Settings.Default.ServerUrl = "http://127.0.0.1:1";
+                Refused(Resources.Msg_Failed_to_read_response_from_Samsung_API + " (ErroXT001X2)");
+                Settings.Default.ServerUrl = url;
+                File.WriteAllText(cache, "{\"status\":\"200\",\"logic\":"); // resposta guardada, cortada
+                Refused(Resources.ErroLerApi);
+            }
+            finally { Settings.Default.ServerUrl = url; File.Delete(cache); Directory.Delete(dir, true); }
         }
     }
 }

@@ -195,6 +195,8 @@ public class DownloadCompletedFormSam : Form
 			{
 				Tools.message(this, "ErroXT001X2", "");
 				pnlSamsung.Visible = false;
+				proccessDecrypt = false;
+				filaExec();
 			}
 			else
 			{
@@ -205,6 +207,8 @@ public class DownloadCompletedFormSam : Form
 					{
 						Tools.message(this, jsons[0].status, "");
 						pnlSamsung.Visible = false;
+						proccessDecrypt = false;
+						filaExec();
 					}
 					else
 					{
@@ -216,6 +220,10 @@ public class DownloadCompletedFormSam : Form
 				}
 				catch
 				{
+					MsgBox.Show(this, Resources.ErroLerApi, Resources.Erro, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					pnlSamsung.Visible = false;
+					proccessDecrypt = false;
+					filaExec();
 				}
 			}
 		}
