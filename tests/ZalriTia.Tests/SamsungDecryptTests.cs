@@ -252,5 +252,25 @@ namespace ZalriTia.Tests
             }
             finally { Settings.Default.ServerUrl = url; File.Delete(cache); Directory.Delete(dir, true); }
         }
+
+        [Fact]
+        public void DecliningAfterACrcMismatchClosesTheDialogAndTheQueueGoesOn()
+        {
+            string dir = Dialogs.TempDir(), key = "SM-N" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
+            string path = Path.Combine(dir, key);
+            MakeFirmware(path, key, register: true, wrongCrc: true);
+            var sam = Form1.settingsMain[0].Samsungs[0];
+            sam.Decrypt = sam.Crc32 = true;
+            var next = Queued(dir);
+            var form = Ui.Run(() => { var f = Finished(path); _ = f.Handle; f.Show(); return f; });
+            try
+            {
+                Assert.StartsWith(Resources.Confirmation + "|", CloseMessage()); // OK, não "Sim": não continua
+                Ui.WaitUntil(() => next.Visible, what: "queued dialog");
+                Assert.True(Ui.Run(() => form.IsDisposed));
+                Assert.False(File.Exists(path.Replace(".enc4", "")));
+            }
+            finally { Ui.Run(() => form.Close()); Unqueue(next); Directory.Delete(dir, true); }
+        }
     }
 }

@@ -267,6 +267,8 @@ public class DownloadCompletedFormSam : Form
 							Invoke((MethodInvoker)delegate
 							{
 								Close();
+								proccessDecrypt = false;
+								filaExec();
 							});
 							return;
 						}
