@@ -272,5 +272,25 @@ namespace ZalriTia.Tests
             }
             finally { Ui.Run(() => form.Close()); Unqueue(next); Directory.Delete(dir, true); }
         }
+
+        [Fact]
+        public void ClosingTheDialogWhileItDecryptsLetsTheQueueGoOn()
+        {
+            string dir = Dialogs.TempDir(), key = "SM-X" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_fac.zip.enc4";
+            string path = Path.Combine(dir, key);
+            MakeFirmware(path, key, register: true);
+            var sam = Form1.settingsMain[0].Samsungs[0];
+            sam.Decrypt = true;
+            sam.Crc32 = false;
+            var next = Queued(dir);
+            var form = Ui.Run(() => { var f = Finished(path); _ = f.Handle; f.Show(); return f; });
+            try
+            {
+                Ui.WaitUntil(() => Ctl<Label>(form, "lblProgress").Visible, what: "decrypt started");
+                Ui.Run(() => form.Close());
+                Ui.WaitUntil(() => next.Visible, what: "queued dialog");
+            }
+            finally { Unqueue(next); Directory.Delete(dir, true); }
+        }
     }
 }

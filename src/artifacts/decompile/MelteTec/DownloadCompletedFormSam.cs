@@ -251,7 +251,7 @@ public class DownloadCompletedFormSam : Form
 		}
 		string outputFile = ObterNomeUnico(file.Replace(".enc4", "").Replace(".enc2", ""));
 		BackgroundWorker backgroundWorker = new BackgroundWorker();
-		backgroundWorker.DoWork += async delegate
+		backgroundWorker.DoWork += delegate
 		{
 			if (Form1.settingsMain[0].Samsungs[0].Crc32)
 			{
@@ -283,7 +283,7 @@ public class DownloadCompletedFormSam : Form
 			{
 				lblProgress.Visible = true;
 			});
-			await Task.Delay(500);
+			Task.Delay(500).Wait();
 			lblStatusText(Resources.Label_Decrypting + "...");
 			Crypto.SetDecryptKey(logic, "");
 			int result = Crypto.Decrypt(file, outputFile, delegate(int p)
@@ -332,6 +332,15 @@ public class DownloadCompletedFormSam : Form
 			{
 				filaExec();
 			});
+		};
+		backgroundWorker.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
+		{
+			// Janela fechada durante o trabalho (o Invoke falhou): a fila segue mesmo assim
+			if (e.Error != null)
+			{
+				proccessDecrypt = false;
+				filaExec();
+			}
 		};
 		backgroundWorker.RunWorkerAsync();
 	}
