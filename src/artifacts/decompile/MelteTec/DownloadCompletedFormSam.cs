@@ -168,7 +168,10 @@ public class DownloadCompletedFormSam : Form
 		txtPath.Text = mtdo.FilePath;
 		try
 		{
-			pictureBox1.Image = IconReader.GetFileIcon(mtdo.FilePath, IconReader.IconSize.Large, false).ToBitmap();
+			using (Icon fileIcon = IconReader.GetFileIcon(mtdo.FilePath, IconReader.IconSize.Large, false))
+			{
+				pictureBox1.Image = fileIcon.ToBitmap();
+			}
 		}
 		catch
 		{
@@ -314,7 +317,10 @@ public class DownloadCompletedFormSam : Form
 				{
 					using (Icon fileIcon = IconReader.GetFileIcon(outputFile, IconReader.IconSize.Large, false))
 					{
-						pictureBox1.Image = Tools.IconToBitmapSeguro(fileIcon);
+						Invoke((MethodInvoker)delegate
+						{
+							pictureBox1.Image = Tools.IconToBitmapSeguro(fileIcon);
+						});
 					}
 				}
 				catch
@@ -606,7 +612,7 @@ public class DownloadCompletedFormSam : Form
 				{
 					stringBuilder.AppendLine($"{num}. {item.NomeDoArquivo}");
 					num++;
-					if (num > 10)
+					if (num > 10 && count > 10)
 					{
 						stringBuilder.AppendLine($"... and more {count - 10}");
 						break;
