@@ -203,7 +203,10 @@ namespace MelteTec
                                 }
                             }
                         }
-                        catch { }
+                        catch (Exception ex)
+                        {
+                            ((IProgress<(string Titulo, string Mensagem)>)messageReporter).Report(("CRC32", ex.Message));
+                        }
                         crcStatus = false;
                         ((IProgress<string>)statusReporter).Report(Resources.label_CheckCRC32Concluido);
                     }
@@ -239,6 +242,7 @@ namespace MelteTec
 
                     pnlSamsung.Visible = false;
                     lblTitle.Text = Path.GetFileName(outputFile);
+                    txtPath.Text = outputFile; // O arquivo gerado (pode ter um nome novo), para os botões de abrir
                 }
             }
             catch (Exception ex)
@@ -248,6 +252,8 @@ namespace MelteTec
             finally
             {
                 proccessDecrypt = false;
+                btnDecrypt.Enabled = true; // Após uma falha dá para tentar de novo (no sucesso o painel já está oculto)
+                checkBoxCrc32.Enabled = true;
             }
         }
         private string ObterNomeUnico(string caminhoCompleto)
