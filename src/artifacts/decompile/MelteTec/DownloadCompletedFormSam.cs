@@ -168,7 +168,10 @@ public class DownloadCompletedFormSam : Form
 		txtPath.Text = mtdo.FilePath;
 		try
 		{
-			pictureBox1.Image = IconReader.GetFileIcon(mtdo.FilePath, IconReader.IconSize.Large, false).ToBitmap();
+			using (Icon fileIcon = IconReader.GetFileIcon(mtdo.FilePath, IconReader.IconSize.Large, false))
+			{
+				pictureBox1.Image = fileIcon.ToBitmap();
+			}
 		}
 		catch
 		{
@@ -195,6 +198,8 @@ public class DownloadCompletedFormSam : Form
 			{
 				Tools.message(this, "ErroXT001X2", "");
 				pnlSamsung.Visible = false;
+				proccessDecrypt = false;
+				filaExec();
 			}
 			else
 			{
@@ -205,6 +210,8 @@ public class DownloadCompletedFormSam : Form
 					{
 						Tools.message(this, jsons[0].status, "");
 						pnlSamsung.Visible = false;
+						proccessDecrypt = false;
+						filaExec();
 					}
 					else
 					{
@@ -216,6 +223,10 @@ public class DownloadCompletedFormSam : Form
 				}
 				catch
 				{
+					MsgBox.Show(this, Resources.ErroLerApi, Resources.Erro, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					pnlSamsung.Visible = false;
+					proccessDecrypt = false;
+					filaExec();
 				}
 			}
 		}
@@ -243,7 +254,7 @@ public class DownloadCompletedFormSam : Form
 		}
 		string outputFile = ObterNomeUnico(file.Replace(".enc4", "").Replace(".enc2", ""));
 		BackgroundWorker backgroundWorker = new BackgroundWorker();
-		backgroundWorker.DoWork += async delegate
+		backgroundWorker.DoWork += delegate
 		{
 			if (Form1.settingsMain[0].Samsungs[0].Crc32)
 			{
@@ -259,6 +270,8 @@ public class DownloadCompletedFormSam : Form
 							Invoke((MethodInvoker)delegate
 							{
 								Close();
+								proccessDecrypt = false;
+								filaExec();
 							});
 							return;
 						}
@@ -273,7 +286,7 @@ public class DownloadCompletedFormSam : Form
 			{
 				lblProgress.Visible = true;
 			});
-			await Task.Delay(500);
+			Task.Delay(500).Wait();
 			lblStatusText(Resources.Label_Decrypting + "...");
 			Crypto.SetDecryptKey(logic, "");
 			int result = Crypto.Decrypt(file, outputFile, delegate(int p)
@@ -304,7 +317,10 @@ public class DownloadCompletedFormSam : Form
 				{
 					using (Icon fileIcon = IconReader.GetFileIcon(outputFile, IconReader.IconSize.Large, false))
 					{
-						pictureBox1.Image = Tools.IconToBitmapSeguro(fileIcon);
+						Invoke((MethodInvoker)delegate
+						{
+							pictureBox1.Image = Tools.IconToBitmapSeguro(fileIcon);
+						});
 					}
 				}
 				catch
@@ -322,6 +338,15 @@ public class DownloadCompletedFormSam : Form
 			{
 				filaExec();
 			});
+		};
+		backgroundWorker.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
+		{
+			// Janela fechada durante o trabalho (o Invoke falhou): a fila segue mesmo assim
+			if (e.Error != null)
+			{
+				proccessDecrypt = false;
+				filaExec();
+			}
 		};
 		backgroundWorker.RunWorkerAsync();
 	}
@@ -587,7 +612,7 @@ public class DownloadCompletedFormSam : Form
 				{
 					stringBuilder.AppendLine($"{num}. {item.NomeDoArquivo}");
 					num++;
-					if (num > 10)
+					if (num > 10 && count > 10)
 					{
 						stringBuilder.AppendLine($"... and more {count - 10}");
 						break;
