@@ -226,7 +226,7 @@ namespace MelteTec
                     m.Result = (IntPtr)1;
                     return;
                 }
-                Point cursor = this.PointToClient(new Point(m.LParam.ToInt32()));
+                Point cursor = this.PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                 if (cursor.Y >= (this.Height - 25))
                 {
