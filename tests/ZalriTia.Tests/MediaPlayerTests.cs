@@ -134,6 +134,28 @@ namespace ZalriTia.Tests
             finally { Ui.Run(() => { player?.Close(); drive.Close(); }); }
         }
 
+        // Limpar o cache do streamer pela página do drive (PararTudo) fecha o player do vídeo que o servidor servia
+        [Fact]
+        public async Task ClearingTheStreamerCacheClosesThePlayerOfTheDriveVideo()
+        {
+            await DriveServer.SignIn();
+            var g = (await DriveApiService.GetGroupsAsync()).First(x => x.Id == 1);
+            string clip = Clip();
+            var engine = new TelegramUploadEngine(g.BotToken);
+            var rec = await engine.PrepararUpload(clip, g.Id, "group_1");
+            await engine.ProcessarParte(clip, 0, rec, g.TelegramChatId);
+
+            var (drive, wv) = Dialogs.Drive();
+            FrmMediaPlayer player = null;
+            try
+            {
+                Play(wv, new { action = "playVideo", id = rec.id }, out player);
+                Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "clearCache", type = "streamer" }));
+                Ui.WaitUntil(() => player.IsDisposed, 10000, "player closed");
+            }
+            finally { Ui.Run(() => { if (player != null && !player.IsDisposed) player.Close(); drive.Close(); }); }
+        }
+
         // Vídeo local pela página do drive: um arquivo que não existe mostra o erro do libvlc no player (o programa continua);
         // o tempo avança, TOGGLE_PLAY pausa, SEEK move, VOLUME muda; fechar para o servidor
         [Fact]

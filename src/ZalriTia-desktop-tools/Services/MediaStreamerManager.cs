@@ -76,6 +76,7 @@ namespace MelteTec.Services
             _webView.Invoke((MethodInvoker)(() =>
             {
                 FrmMediaPlayer player = new FrmMediaPlayer(controlsUrl);
+                _currentPlayerInstance = player;
                 player.Show();
                 player.IniciarReproducao(streamUrl, file.name , controlsUrl);
             }));
@@ -121,6 +122,7 @@ namespace MelteTec.Services
             _webView.Invoke((MethodInvoker)(() =>
             {
                 FrmMediaPlayer player = new FrmMediaPlayer(controlsUrl);
+                _currentPlayerInstance = player;
                 player.Show();
                 player.IniciarReproducao(streamUrl, file.name, controlsUrl);
             }));
@@ -173,6 +175,7 @@ namespace MelteTec.Services
             _webView.Invoke((MethodInvoker)(() =>
             {
                 FrmMediaPlayer player = new FrmMediaPlayer(controlsUrl);
+                _currentPlayerInstance = player;
                 player.Show();
                 player.IniciarReproducao(streamUrl, file.name, controlsUrl);
             }));
@@ -213,6 +216,7 @@ namespace MelteTec.Services
                         try
                         {
                             FrmMediaPlayer player = new FrmMediaPlayer(controlsUrl);
+                            _currentPlayerInstance = player;
                             player.IniciarReproducao(videoPath, videoName, controlsUrl);
                             player.Show();
                         }
@@ -264,6 +268,7 @@ namespace MelteTec.Services
                             }
 
                             FrmMediaPlayer player = new FrmMediaPlayer(controlsUrl);
+                            _currentPlayerInstance = player;
                             player.IniciarReproducao(videoPath, videoName, controlsUrl);
                             player.Show();
                         }
@@ -400,6 +405,7 @@ namespace MelteTec.Services
 
                     // Cria e mostra o player
                     FrmMediaPlayer player = new FrmMediaPlayer(controlsUrl);
+                    _currentPlayerInstance = player;
                     player.IniciarReproducao(videoPath, videoName, controlsUrl);
                     player.Show();
                 }
@@ -629,6 +635,7 @@ namespace MelteTec.Services
             // Invoke para garantir que o Player nasça na thread de UI
             _webView.Invoke((MethodInvoker)(() => {
                 FrmMediaPlayer player = new FrmMediaPlayer(controlsUrl);
+                _currentPlayerInstance = player;
 
                 // Inicia lendo pela URL
                 player.IniciarReproducao(streamUrl, fileName, controlsUrl);
