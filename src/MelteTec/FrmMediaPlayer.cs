@@ -241,7 +241,7 @@ namespace MelteTec
 
                 // Exibe no overlay (WebView)
                 await Task.Delay(1000);
-                string js = $"window.playerControls.alert('error', '{msg.Replace("'", "")}')";
+                string js = $"window.playerControls.alert('error', {JsonConvert.SerializeObject(msg)})";
                 _uiOverlay.ExecuteScriptAsync(js);
 
                 // Limpa variável
