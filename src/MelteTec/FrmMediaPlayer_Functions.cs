@@ -257,7 +257,7 @@ namespace MelteTec
         public async void IniciarReproducao(string videoInput, string titulo, string controlsUrl)
         {
             if (string.IsNullOrEmpty(titulo))
-                titulo = videoInput.StartsWith("http") ? MelteTec.Properties.Resources.Msg_Carregando + "..." : Path.GetFileNameWithoutExtension(videoInput);
+                titulo = videoInput.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? MelteTec.Properties.Resources.Msg_Carregando + "..." : Path.GetFileNameWithoutExtension(videoInput);
 
             _lblTituloJanela.Text = titulo;
 
@@ -296,7 +296,7 @@ namespace MelteTec
 
             // Toca o arquivo
             _mediaPlayer.Play(media);
-            MediaParseOptions parseOpts = videoInput.StartsWith("http") ? MediaParseOptions.ParseNetwork : MediaParseOptions.ParseLocal;
+            MediaParseOptions parseOpts = videoInput.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? MediaParseOptions.ParseNetwork : MediaParseOptions.ParseLocal;
             media.Parse(parseOpts);
         }
     }
