@@ -170,8 +170,8 @@ namespace MelteTec
                 _mediaPlayer.EnableKeyInput = false;
                 _mediaPlayer.EndReached += MediaPlayer_EndReached;
                 _mediaPlayer.EncounteredError += MediaPlayer_EncounteredError;
-                _mediaPlayer.LengthChanged += (s, e) => SendStatusToUI();
-                _mediaPlayer.TimeChanged += (s, e) => SendStatusToUI();
+                _mediaPlayer.LengthChanged += MediaPlayer_StatusChanged;
+                _mediaPlayer.TimeChanged += MediaPlayer_StatusChanged;
 
                 // Quando começa a tocar, busca as faixas de áudio e injeta em JSON na interface
                 _mediaPlayer.Playing += async (s, e) =>
@@ -227,6 +227,9 @@ namespace MelteTec
             ThreadPool.QueueUserWorkItem(_ => SendStatusToUI());
         }
 
+        // Tempo ou duração mudou: atualiza o status na interface
+        private void MediaPlayer_StatusChanged(object sender, EventArgs e) => SendStatusToUI();
+
         private void MediaPlayer_EncounteredError(object sender, EventArgs e)
         {
             this.Invoke((MethodInvoker)async delegate
@@ -263,8 +266,9 @@ namespace MelteTec
                     {
                         if (_mediaPlayer != null)
                         {
-                            _mediaPlayer.TimeChanged -= null;
-                            _mediaPlayer.LengthChanged -= null;
+                            _mediaPlayer.TimeChanged -= MediaPlayer_StatusChanged;
+                            _mediaPlayer.LengthChanged -= MediaPlayer_StatusChanged;
+                            _mediaPlayer.EndReached -= MediaPlayer_EndReached;
                             _mediaPlayer.Playing -= null;
 
                             _mediaPlayer.Stop();
