@@ -17,6 +17,7 @@ namespace MelteTec
         // --- VLC & UI ---
         private LibVLC _libVLC;
         private MediaPlayer _mediaPlayer;
+        private Media _media; // A mídia em reprodução, liberada ao fechar
         private WebView2 _uiOverlay; // A janela dos botões e tempo
         private Panel _pnlHeader; // Botões internos do header Falsos
         private VideoView _videoView;
@@ -274,6 +275,7 @@ namespace MelteTec
                             _mediaPlayer.Stop();
                             _mediaPlayer.Dispose();
                             _mediaPlayer = null;
+                            _media?.Dispose();
                         }
                         // Se você já tem o app de mídia do PC rodando separado, 
                         // isso encerra ele também!

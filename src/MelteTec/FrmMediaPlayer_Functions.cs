@@ -270,6 +270,7 @@ namespace MelteTec
                 media = new Media(_libVLC, new Uri(videoInput)); // VIA MRL: URI -> Streaming
             else
                 media = new Media(_libVLC, videoInput, FromType.FromPath); // VIA MRL: Path -> Arquivo Local
+            _media = media;
 
             media.ParsedChanged += (sender, e) =>
             {
