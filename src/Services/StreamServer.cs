@@ -24,7 +24,7 @@ namespace MelteTec.Services
         private static string _controlsHtml;
 
         private readonly object _lock = new object();
-        private readonly ConcurrentDictionary<string, Task> _downloads = new ConcurrentDictionary<string, Task>();
+        private readonly ConcurrentDictionary<string, Lazy<Task>> _downloads = new ConcurrentDictionary<string, Lazy<Task>>();
         private HttpListener _listener;
         private FileRecord _file;
         private string _botToken;
@@ -210,8 +210,9 @@ namespace MelteTec.Services
             if (File.Exists(partPath) && new FileInfo(partPath).Length == part.part_size) return partPath;
 
             // Uma só busca por parte, mesmo com vários pedidos do player ao mesmo tempo
-            var download = _downloads.GetOrAdd(partPath, _ => Task.Run(async () =>
+            var download = _downloads.GetOrAdd(partPath, _ => new Lazy<Task>(() => Task.Run(async () =>
             {
+                if (File.Exists(partPath) && new FileInfo(partPath).Length == part.part_size) return; // outro pedido já a trouxe
                 Directory.CreateDirectory(cacheDir);
                 string urlInfo = $"{Config.TelegramApiUrl}/bot{botToken}/getFile?file_id={Uri.EscapeDataString(part.file_id_telegram)}";
                 var info = JObject.Parse(await _client.GetStringAsync(urlInfo));
@@ -220,8 +221,8 @@ namespace MelteTec.Services
                 File.WriteAllBytes(tmp, data);
                 if (File.Exists(partPath)) File.Delete(partPath);
                 File.Move(tmp, partPath);
-            }));
-            try { await download; }
+            })));
+            try { await download.Value; }
             finally { _downloads.TryRemove(partPath, out _); }
             return partPath;
         }
