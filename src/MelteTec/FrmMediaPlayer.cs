@@ -17,6 +17,7 @@ namespace MelteTec
         // --- VLC & UI ---
         private LibVLC _libVLC;
         private MediaPlayer _mediaPlayer;
+        private Media _media; // A mídia em reprodução, liberada ao fechar
         private WebView2 _uiOverlay; // A janela dos botões e tempo
         private Panel _pnlHeader; // Botões internos do header Falsos
         private VideoView _videoView;
@@ -170,8 +171,8 @@ namespace MelteTec
                 _mediaPlayer.EnableKeyInput = false;
                 _mediaPlayer.EndReached += MediaPlayer_EndReached;
                 _mediaPlayer.EncounteredError += MediaPlayer_EncounteredError;
-                _mediaPlayer.LengthChanged += (s, e) => SendStatusToUI();
-                _mediaPlayer.TimeChanged += (s, e) => SendStatusToUI();
+                _mediaPlayer.LengthChanged += MediaPlayer_StatusChanged;
+                _mediaPlayer.TimeChanged += MediaPlayer_StatusChanged;
 
                 // Quando começa a tocar, busca as faixas de áudio e injeta em JSON na interface
                 _mediaPlayer.Playing += async (s, e) =>
@@ -227,6 +228,9 @@ namespace MelteTec
             ThreadPool.QueueUserWorkItem(_ => SendStatusToUI());
         }
 
+        // Tempo ou duração mudou: atualiza o status na interface
+        private void MediaPlayer_StatusChanged(object sender, EventArgs e) => SendStatusToUI();
+
         private void MediaPlayer_EncounteredError(object sender, EventArgs e)
         {
             this.Invoke((MethodInvoker)async delegate
@@ -241,7 +245,7 @@ namespace MelteTec
 
                 // Exibe no overlay (WebView)
                 await Task.Delay(1000);
-                string js = $"window.playerControls.alert('error', '{msg.Replace("'", "")}')";
+                string js = $"window.playerControls.alert('error', {JsonConvert.SerializeObject(msg)})";
                 _uiOverlay.ExecuteScriptAsync(js);
 
                 // Limpa variável
@@ -263,13 +267,15 @@ namespace MelteTec
                     {
                         if (_mediaPlayer != null)
                         {
-                            _mediaPlayer.TimeChanged -= null;
-                            _mediaPlayer.LengthChanged -= null;
+                            _mediaPlayer.TimeChanged -= MediaPlayer_StatusChanged;
+                            _mediaPlayer.LengthChanged -= MediaPlayer_StatusChanged;
+                            _mediaPlayer.EndReached -= MediaPlayer_EndReached;
                             _mediaPlayer.Playing -= null;
 
                             _mediaPlayer.Stop();
                             _mediaPlayer.Dispose();
                             _mediaPlayer = null;
+                            _media?.Dispose();
                         }
                         // Se você já tem o app de mídia do PC rodando separado, 
                         // isso encerra ele também!

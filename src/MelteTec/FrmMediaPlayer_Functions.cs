@@ -226,7 +226,7 @@ namespace MelteTec
                     m.Result = (IntPtr)1;
                     return;
                 }
-                Point cursor = this.PointToClient(new Point(m.LParam.ToInt32()));
+                Point cursor = this.PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                 if (cursor.Y >= (this.Height - 25))
                 {
@@ -257,7 +257,7 @@ namespace MelteTec
         public async void IniciarReproducao(string videoInput, string titulo, string controlsUrl)
         {
             if (string.IsNullOrEmpty(titulo))
-                titulo = videoInput.StartsWith("http") ? MelteTec.Properties.Resources.Msg_Carregando + "..." : Path.GetFileNameWithoutExtension(videoInput);
+                titulo = videoInput.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? MelteTec.Properties.Resources.Msg_Carregando + "..." : Path.GetFileNameWithoutExtension(videoInput);
 
             _lblTituloJanela.Text = titulo;
 
@@ -270,6 +270,7 @@ namespace MelteTec
                 media = new Media(_libVLC, new Uri(videoInput)); // VIA MRL: URI -> Streaming
             else
                 media = new Media(_libVLC, videoInput, FromType.FromPath); // VIA MRL: Path -> Arquivo Local
+            _media = media;
 
             media.ParsedChanged += (sender, e) =>
             {
@@ -296,7 +297,7 @@ namespace MelteTec
 
             // Toca o arquivo
             _mediaPlayer.Play(media);
-            MediaParseOptions parseOpts = videoInput.StartsWith("http") ? MediaParseOptions.ParseNetwork : MediaParseOptions.ParseLocal;
+            MediaParseOptions parseOpts = videoInput.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? MediaParseOptions.ParseNetwork : MediaParseOptions.ParseLocal;
             media.Parse(parseOpts);
         }
     }
