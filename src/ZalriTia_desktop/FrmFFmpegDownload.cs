@@ -18,6 +18,7 @@ namespace MelteTec
         private string _ffmpegPath = Path.Combine(Config.ComponentsPath, "ffmpeg.exe");
         private Process _ffmpegProcess;
         private TimeSpan _totalDuration = TimeSpan.Zero;
+        private FormClosingEventHandler _pararAoFechar;
         private System.ComponentModel.IContainer components;
 
         public FrmFFmpegDownload(string url, string cookies, string userAgent, string referer)
@@ -103,7 +104,8 @@ namespace MelteTec
             this.Controls.Add(btnCancelar);
 
             this.Load += (s, e) => IniciarDownload();
-            this.FormClosing += (s, e) => PararProcessoFFmpeg();
+            _pararAoFechar = (s, e) => PararProcessoFFmpeg();
+            this.FormClosing += _pararAoFechar;
         }
 
         private void IniciarDownload()
@@ -146,12 +148,16 @@ namespace MelteTec
                 _ffmpegProcess.ErrorDataReceived += (sender, e) => {
                     if (e.Data != null)
                     {
-                        this.Invoke(new MethodInvoker(() => ProcessarLog(e.Data)));
+                        try { this.Invoke(new MethodInvoker(() => ProcessarLog(e.Data))); } catch { } // janela já fechada
                     }
                 };
                 _ffmpegProcess.Exited += (sender, e) => {
-                    _ffmpegProcess.WaitForExit(); // o stderr assíncrono termina antes (última linha de progresso)
-                    this.Invoke(new MethodInvoker(() => FinalizarDownload()));
+                    try
+                    {
+                        _ffmpegProcess.WaitForExit(); // o stderr assíncrono termina antes (última linha de progresso)
+                        this.BeginInvoke(new MethodInvoker(() => FinalizarDownload())); // sem esperar: o Exited segura o lock do processo que o Dispose pede
+                    }
+                    catch { } // cancelado: a janela fechou e o processo já foi liberado
                 };
 
                 _ffmpegProcess.Start();
@@ -230,8 +236,20 @@ namespace MelteTec
                 {
                     Process.Start("explorer.exe", $"/select,\"{_outputFile}\"");
                 }
-                this.FormClosing -= (s, e) => PararProcessoFFmpeg();
+                this.FormClosing -= _pararAoFechar;
+                _ffmpegProcess.Dispose();
                 this.Close();
+            }
+            else
+            {
+                Label lbl = this.Controls["lblStatus"] as Label;
+                ProgressBar pb = this.Controls["pbProgresso"] as ProgressBar;
+                lbl.Text = "Falha no download.";
+                lbl.ForeColor = Color.Red;
+                pb.Style = ProgressBarStyle.Continuous;
+                if (File.Exists(_outputFile)) try { File.Delete(_outputFile); } catch { } // Apagar arquivo incompleto
+
+                MessageBox.Show("Falha no download do vídeo. Veja o log.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -253,6 +253,25 @@ namespace ZalriTia.Tests
         }
 
         [Fact]
+        public void HlsDownloadThatFailsSaysSoInTheFFmpegWindow()
+        {
+            var srv = DriveServer.Server;
+            File.Copy(Path.Combine(srv.CdnFolder, "ffmpeg.exe"), Path.Combine(Config.ComponentsPath, "ffmpeg.exe"), true);
+            var (nav, wv) = Open(Home);
+            try
+            {
+                // O servidor responde 404: o ffmpeg sai com erro e a janela diz que falhou
+                wv.CoreWebView2.RaiseWebResourceRequested(srv.BaseUrl + "/cdn/nao-existe.m3u8", CoreWebView2WebResourceContext.Media);
+                Assert.StartsWith(Resources.Msg_LinkHLSM3U8Detectado, Dialogs.Close(DialogResult.Yes));
+                Assert.Contains("Falha no download", Dialogs.Close(DialogResult.OK));
+                var frm = Ui.Run(() => Application.OpenForms.OfType<FrmFFmpegDownload>().Single());
+                Assert.Equal("Falha no download.", Ui.Run(() => Find<Label>(frm, l => l.Name == "lblStatus").Text));
+                Ui.Run(() => frm.Close());
+            }
+            finally { Ui.Run(() => nav.Close()); }
+        }
+
+        [Fact]
         public async Task CookieModeWritesTheSiteCookiesEncryptedWithANewKey()
         {
             File.Delete(Path.Combine(Config.extraPathEnd, "yt_cookies.key"));
