@@ -160,7 +160,8 @@ namespace MelteTec
                     _historico = JsonConvert.DeserializeObject<List<NativeItem>>(json) ?? new List<NativeItem>();
 
                     
-                    foreach (var item in _historico)
+                    // O mais recente vem primeiro e cada card entra no topo: adiciona do mais antigo ao mais novo
+                    foreach (var item in Enumerable.Reverse(_historico))
                     {
                         if (!item.IsFinished)
                         {
@@ -496,7 +497,7 @@ namespace MelteTec
 
                             item.IsFinished = true;
                             item.WasInterrupted = false;
-                            item.TamanhoTotal = FormatSize((long)downloadVivo.TotalBytesToReceive);
+                            item.TamanhoTotal = FormatSize((long?)downloadVivo.TotalBytesToReceive ?? downloadVivo.BytesReceived);
                             _downloadsAtivos--;
                             SalvarHistorico();
                         }
