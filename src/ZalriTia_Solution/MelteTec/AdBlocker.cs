@@ -87,9 +87,8 @@ namespace MelteTec
                 // Verifica o domínio exato (ex: doubleclick.net)
                 if (_blocklist.Contains(host)) return true;
 
-                // Verifica o domínio pai (ex: "adserver.google.com" -> "google.com")
-                int dotIndex = host.IndexOf('.');
-                if (dotIndex > -1)
+                // Verifica cada domínio pai (ex: "a.adserver.google.com" -> "adserver.google.com" -> "google.com")
+                for (int dotIndex = host.IndexOf('.'); dotIndex > -1; dotIndex = host.IndexOf('.', dotIndex + 1))
                 {
                     string parentDomain = host.Substring(dotIndex + 1);
                     if (_blocklist.Contains(parentDomain)) return true;
