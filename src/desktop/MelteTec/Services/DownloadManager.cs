@@ -120,8 +120,7 @@ namespace MelteTec.Services
 
                 if (cts.IsCancellationRequested)
                 {
-                    SaveState(stateFile, state);
-                    TransferManager.Instance.FinishDownload(false, MelteTec.Properties.Resources.Msg_Paused ?? "");
+                    TransferManager.Instance.FinishDownload(false, SaveState(stateFile, state) ?? MelteTec.Properties.Resources.Msg_Paused ?? "");
                 }
                 else
                 {
@@ -167,7 +166,8 @@ namespace MelteTec.Services
             return fullPath;
         }
 
-        private void SaveState(string path, DownloadState state)
+        // Devolve a mensagem de erro quando o estado não pôde ser salvo (null quando salvou)
+        private string SaveState(string path, DownloadState state)
         {
             lock (_saveLock)
             {
@@ -182,10 +182,12 @@ namespace MelteTec.Services
                     }
                     
                     File.WriteAllText(path, json);
+                    return null;
                 }
                 catch(Exception ex) 
                 {
                     Console.WriteLine("Erro ao salvar estado de download: " + ex.Message);
+                    return ex.Message;
                 }
             }
         }
