@@ -111,6 +111,44 @@ namespace ZalriTia.Tests
         }
 
         [Fact]
+        public void BatchCancelledDuringADownload_EndsTheBatch()
+        {
+            Instalados();
+            string a = Clip("clip.mp4"), b = Clip("clip2.mp4");
+            Pasta();
+            var (form, wv) = Abrir();
+            var motor = typeof(FrmYoutubeDownloader).GetField("_process", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            try
+            {
+                // CANCEL com o motor baixando o primeiro item: ele é morto e não manda "finished"
+                Views.Deliver(wv, "START_BATCH|" + a + "\n" + b);
+                Ui.WaitUntil(() => motor.GetValue(form) != null, 60000, "download engine");
+                Views.Deliver(wv, "CANCEL");
+                Assert.Contains(Resources.Msg_A_fila_foi_cancelada_pelo_usuário, Dialogs.Close(DialogResult.OK));
+                Views.WaitScript(wv, "finishBatch(false)");
+                Assert.DoesNotContain(wv.CoreWebView2.ScriptsRun, s => s.StartsWith("updateBatchStatus(2, 2, "));
+            }
+            finally { Ui.Run(() => form.Close()); }
+        }
+
+        [Fact]
+        public void BatchItemNeedingLoginThatIsDeclined_IsSkipped()
+        {
+            Instalados();
+            string pasta = Pasta();
+            var (form, wv) = Abrir();
+            try
+            {
+                Views.Deliver(wv, "START_BATCH|" + DriveServer.Server.BaseUrl + "/cdn/nao-existe.mp4\n" + Clip("clip.mp4"));
+                Assert.Equal(Resources.Msg_YouTubeSolicitouLogin, Dialogs.Close(DialogResult.No));
+                Views.WaitScript(wv, "finishBatch(true)", timeoutMs: 60000);
+                Assert.Contains(wv.CoreWebView2.ScriptsRun, s => s.StartsWith("showError('" + Resources.Msg_LoginNecessarioRecusado + "')"));
+                Assert.Equal(new[] { "clip.mp4" }, Directory.GetFiles(pasta).Select(Path.GetFileName));
+            }
+            finally { Ui.Run(() => form.Close()); }
+        }
+
+        [Fact]
         public void EngineErrors_ReachShowError()
         {
             Instalados();

@@ -679,12 +679,14 @@ namespace MelteTec
                                 {
                                     string msgErro = Properties.Resources.Msg_LoginCanceladoUsuarioCookiesNaoGerados ?? "";
                                     SafeInvoke(() => webView.ExecuteScriptAsync("showError('" + msgErro + "');"));
+                                    SafeInvoke(() => ProcessarProximoBatch()); // o lote segue com o próximo item
                                     return;
                                 }
                             }
                             else
                             {
                                 SafeInvoke(() => webView.ExecuteScriptAsync("showError('" + Properties.Resources.Msg_LoginNecessarioRecusado + "'); blockBtnStartBatch();"));
+                                SafeInvoke(() => ProcessarProximoBatch()); // o lote segue com o próximo item
                                 return;
                             }
                         }
@@ -855,6 +857,8 @@ namespace MelteTec
 
                         if (_isBatchMode)
                             SafeInvoke(() => ProcessarProximoBatch());
+                        else if (_batchQueueCancel && process.ExitCode != 0) // fila cancelada e motor morto: não vem "finished" para encerrá-la
+                            SafeInvoke(() => { webView.ExecuteScriptAsync("finishBatch(false);"); _batchQueueCancel = false; });
                     }
                 }
                 catch (Exception ex)
