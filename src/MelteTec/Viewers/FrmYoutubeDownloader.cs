@@ -810,6 +810,7 @@ namespace MelteTec
                     }))
                     {
                         _process = process;
+                        var leituraErro = process!.StandardError.ReadToEndAsync(); // lido ao mesmo tempo: cheio, o pipe pararia o motor
 
                         // Leitura Stream Linha a Linha
                         while (!process!.StandardOutput.EndOfStream)
@@ -846,12 +847,12 @@ namespace MelteTec
                             return;
                         }
 
-                        string errOutput = process.StandardError.ReadToEnd();
+                        string errOutput = leituraErro.Result;
                         process.WaitForExit();
 
                         if (!string.IsNullOrEmpty(errOutput) && errOutput.Contains("ERROR:") && !_isBatchMode)
                         {
-                            string msg = errOutput.Replace("ERROR:", "").Trim().Split('\n')[0];
+                            string msg = errOutput.Replace("ERROR:", "").Trim().Split('\n')[0].Trim();
                             SafeInvoke(() => webView.ExecuteScriptAsync($"showError('{msg.Replace("'", "")}');"));
                         }
 
@@ -864,7 +865,7 @@ namespace MelteTec
                 catch (Exception ex)
                 {
                     if (!_isBatchMode && !_isClosing)
-                        SafeInvoke(() => webView.ExecuteScriptAsync($"showError('{ex.Message}');"));
+                        SafeInvoke(() => webView.ExecuteScriptAsync($"showError('{ex.Message.Replace("'", "").Replace("\r", "").Replace("\n", " ")}');"));
                     else if (_isBatchMode && !_isClosing)
                         SafeInvoke(() => ProcessarProximoBatch());
                 }
@@ -1027,8 +1028,9 @@ namespace MelteTec
                     StandardErrorEncoding = System.Text.Encoding.UTF8
                 });
 
+                var leituraErro = process!.StandardError.ReadToEndAsync(); // lido ao mesmo tempo: cheio, o pipe pararia o motor
                 string jsonBuffer = "";
-                while (!process!.StandardOutput.EndOfStream)
+                while (!process.StandardOutput.EndOfStream)
                 {
                     if (_isClosing) break;
                     string? line = process.StandardOutput.ReadLine();
@@ -1056,8 +1058,10 @@ namespace MelteTec
                     catch { }
                 }
 
-                if (!resultado.Sucesso && string.IsNullOrEmpty(resultado.Erro))
-                    resultado.Erro = process.StandardError.ReadToEnd();
+                // Sem linha de erro do motor, o stderr diz o que houve
+                string erroMotor = resultado.Sucesso ? "" : leituraErro.Result.Replace("\r", "").Trim();
+                if (erroMotor != "" && resultado.Erro == (Properties.Resources.Msg_ErroDesconhecido ?? ""))
+                    resultado.Erro = erroMotor;
             }
             catch (Exception ex) { resultado.Erro = ex.Message; }
             return resultado;
