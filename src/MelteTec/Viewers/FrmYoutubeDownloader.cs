@@ -27,6 +27,8 @@ namespace MelteTec
         // DllImports para arredondar (mantidos)
         [DllImport("Gdi32.dll")]
         private static extern IntPtr CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
+        [DllImport("Gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         [DllImport("user32.dll")]
         private static extern void ReleaseCapture(); // Para mover a janela
         [DllImport("user32.dll")]
@@ -91,7 +93,9 @@ namespace MelteTec
 
             // Arredonda os cantos da janela (Region)
             // 25 é o raio do arredondamento
-            this.Region = System.Drawing.Region.FromHrgn(CreateRoundRectRgn(0, 0, Width, Height, 25, 25));
+            IntPtr hRgn = CreateRoundRectRgn(0, 0, Width, Height, 25, 25);
+            this.Region = System.Drawing.Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
+            DeleteObject(hRgn);
 
             InitializeComponentManual();
 
@@ -1743,7 +1747,7 @@ namespace MelteTec
                 .Replace("[[Completed]]", Properties.Resources.Msg_Concluido)
                 .Replace("[[Waiting]]", Properties.Resources.Msg_Aguardando)
                 .Replace("[[Close]]", Properties.Resources.Msg_Fechar)
-                .Replace("[[Confirmation]]", Properties.Resources.Msg_Fechar)
+                .Replace("[[Confirmation]]", Properties.Resources.Confirmation)
                 .Replace("[[cancel]]", Properties.Resources.Msg_Cancelar)
                 .Replace("[[Confirm]]", Properties.Resources.Msg_Confirmar)
                 .Replace("[[ReadyDownload]]", Properties.Resources.Msg_ProntoParaBaixar)
