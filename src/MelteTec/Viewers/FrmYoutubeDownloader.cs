@@ -27,6 +27,8 @@ namespace MelteTec
         // DllImports para arredondar (mantidos)
         [DllImport("Gdi32.dll")]
         private static extern IntPtr CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
+        [DllImport("Gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         [DllImport("user32.dll")]
         private static extern void ReleaseCapture(); // Para mover a janela
         [DllImport("user32.dll")]
@@ -91,7 +93,9 @@ namespace MelteTec
 
             // Arredonda os cantos da janela (Region)
             // 25 é o raio do arredondamento
-            this.Region = System.Drawing.Region.FromHrgn(CreateRoundRectRgn(0, 0, Width, Height, 25, 25));
+            IntPtr hRgn = CreateRoundRectRgn(0, 0, Width, Height, 25, 25);
+            this.Region = System.Drawing.Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
+            DeleteObject(hRgn);
 
             InitializeComponentManual();
 
@@ -679,12 +683,14 @@ namespace MelteTec
                                 {
                                     string msgErro = Properties.Resources.Msg_LoginCanceladoUsuarioCookiesNaoGerados ?? "";
                                     SafeInvoke(() => webView.ExecuteScriptAsync("showError('" + msgErro + "');"));
+                                    SafeInvoke(() => ProcessarProximoBatch()); // o lote segue com o próximo item
                                     return;
                                 }
                             }
                             else
                             {
                                 SafeInvoke(() => webView.ExecuteScriptAsync("showError('" + Properties.Resources.Msg_LoginNecessarioRecusado + "'); blockBtnStartBatch();"));
+                                SafeInvoke(() => ProcessarProximoBatch()); // o lote segue com o próximo item
                                 return;
                             }
                         }
@@ -808,6 +814,7 @@ namespace MelteTec
                     }))
                     {
                         _process = process;
+                        var leituraErro = process!.StandardError.ReadToEndAsync(); // lido ao mesmo tempo: cheio, o pipe pararia o motor
 
                         // Leitura Stream Linha a Linha
                         while (!process!.StandardOutput.EndOfStream)
@@ -844,23 +851,25 @@ namespace MelteTec
                             return;
                         }
 
-                        string errOutput = process.StandardError.ReadToEnd();
+                        string errOutput = leituraErro.Result;
                         process.WaitForExit();
 
                         if (!string.IsNullOrEmpty(errOutput) && errOutput.Contains("ERROR:") && !_isBatchMode)
                         {
-                            string msg = errOutput.Replace("ERROR:", "").Trim().Split('\n')[0];
+                            string msg = errOutput.Replace("ERROR:", "").Trim().Split('\n')[0].Trim();
                             SafeInvoke(() => webView.ExecuteScriptAsync($"showError('{msg.Replace("'", "")}');"));
                         }
 
                         if (_isBatchMode)
                             SafeInvoke(() => ProcessarProximoBatch());
+                        else if (_batchQueueCancel && process.ExitCode != 0) // fila cancelada e motor morto: não vem "finished" para encerrá-la
+                            SafeInvoke(() => { webView.ExecuteScriptAsync("finishBatch(false);"); _batchQueueCancel = false; });
                     }
                 }
                 catch (Exception ex)
                 {
                     if (!_isBatchMode && !_isClosing)
-                        SafeInvoke(() => webView.ExecuteScriptAsync($"showError('{ex.Message}');"));
+                        SafeInvoke(() => webView.ExecuteScriptAsync($"showError('{ex.Message.Replace("'", "").Replace("\r", "").Replace("\n", " ")}');"));
                     else if (_isBatchMode && !_isClosing)
                         SafeInvoke(() => ProcessarProximoBatch());
                 }
@@ -1023,8 +1032,9 @@ namespace MelteTec
                     StandardErrorEncoding = System.Text.Encoding.UTF8
                 });
 
+                var leituraErro = process!.StandardError.ReadToEndAsync(); // lido ao mesmo tempo: cheio, o pipe pararia o motor
                 string jsonBuffer = "";
-                while (!process!.StandardOutput.EndOfStream)
+                while (!process.StandardOutput.EndOfStream)
                 {
                     if (_isClosing) break;
                     string? line = process.StandardOutput.ReadLine();
@@ -1052,8 +1062,10 @@ namespace MelteTec
                     catch { }
                 }
 
-                if (!resultado.Sucesso && string.IsNullOrEmpty(resultado.Erro))
-                    resultado.Erro = process.StandardError.ReadToEnd();
+                // Sem linha de erro do motor, o stderr diz o que houve
+                string erroMotor = resultado.Sucesso ? "" : leituraErro.Result.Replace("\r", "").Trim();
+                if (erroMotor != "" && resultado.Erro == (Properties.Resources.Msg_ErroDesconhecido ?? ""))
+                    resultado.Erro = erroMotor;
             }
             catch (Exception ex) { resultado.Erro = ex.Message; }
             return resultado;
@@ -1735,7 +1747,7 @@ namespace MelteTec
                 .Replace("[[Completed]]", Properties.Resources.Msg_Concluido)
                 .Replace("[[Waiting]]", Properties.Resources.Msg_Aguardando)
                 .Replace("[[Close]]", Properties.Resources.Msg_Fechar)
-                .Replace("[[Confirmation]]", Properties.Resources.Msg_Fechar)
+                .Replace("[[Confirmation]]", Properties.Resources.Confirmation)
                 .Replace("[[cancel]]", Properties.Resources.Msg_Cancelar)
                 .Replace("[[Confirm]]", Properties.Resources.Msg_Confirmar)
                 .Replace("[[ReadyDownload]]", Properties.Resources.Msg_ProntoParaBaixar)
