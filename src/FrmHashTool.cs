@@ -39,7 +39,9 @@ namespace MelteTec
             this.BackColor = ColorTranslator.FromHtml("#0f172a");
 
             // Bordas Arredondadas da Janela
-            this.Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, this.Width, this.Height, 20, 20));
+            IntPtr hRgn = CreateRoundRectRgn(0, 0, this.Width, this.Height, 20, 20);
+            this.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
+            DeleteObject(hRgn);
 
             InitializeComponentManual();
 
@@ -318,6 +320,7 @@ namespace MelteTec
 
         private string FormatBytes(long bytes) { string[] s = { "B", "KB", "MB", "GB", "TB" }; double len = bytes; int order = 0; while (len >= 1024 && order < s.Length - 1) { order++; len = len / 1024; } return $"{len:0.##} {s[order]}"; }
         [DllImport("Gdi32.dll", EntryPoint = "CreateRoundRectRgn")] private static extern IntPtr CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
+        [DllImport("gdi32.dll", EntryPoint = "DeleteObject")] private static extern bool DeleteObject(IntPtr hObject);
         [DllImport("user32.dll", EntryPoint = "ReleaseCapture")] private static extern void ReleaseCapture();
         [DllImport("user32.dll", EntryPoint = "SendMessage")] private static extern void SendMessage(IntPtr hWnd, int wMsg, int wParam, int lParam);
 

@@ -63,6 +63,8 @@ namespace MelteTec
         private OpenFileDialog openFileDialog1;
         public CheckBox cbDeleteFile;
 
+        [DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+        private static extern bool DeleteObject(IntPtr hObject);
         [DllImport("Gdi32.dll", EntryPoint = "CreateRoundRectRgn")]
         private static extern IntPtr CreateRoundRectRgn
         (
@@ -83,7 +85,9 @@ namespace MelteTec
             catch { }
 
             InitializeComponent();
-            this.Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, this.Width, this.Height, 25, 25));
+            IntPtr hRgn = CreateRoundRectRgn(0, 0, this.Width, this.Height, 25, 25);
+            this.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
+            DeleteObject(hRgn);
             this.MouseDown += new MouseEventHandler(Form1_MouseDown);
             this.MouseMove += new MouseEventHandler(Form1_MouseMove);
             this.lblTitle.MouseDown += new MouseEventHandler(Form1_MouseDown);
@@ -104,7 +108,9 @@ namespace MelteTec
             InitializeComponent();
             
             proccessDecrypt = true;
-            this.Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, this.Width, this.Height, 25, 25));
+            IntPtr hRgn = CreateRoundRectRgn(0, 0, this.Width, this.Height, 25, 25);
+            this.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
+            DeleteObject(hRgn);
             mtdo = downloader;
             this.Load += new EventHandler(DownloadCompletedForm_Load);
             this.FormClosed += new FormClosedEventHandler(DownloadCompletedForm_FormClosed);

@@ -16,6 +16,8 @@ namespace MelteTec
 
         [System.Runtime.InteropServices.DllImport("Gdi32.dll", EntryPoint = "CreateRoundRectRgn")]
         private static extern IntPtr CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
+        [System.Runtime.InteropServices.DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public FrmMessageBox(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, string contentToCopy = null)
         {
@@ -40,7 +42,9 @@ namespace MelteTec
             this.BackColor = ColorTranslator.FromHtml("#181E36"); // Fundo Dark
 
             // Arredondar Bordas
-            this.Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, Width, Height, 20, 20));
+            IntPtr hRgn = CreateRoundRectRgn(0, 0, Width, Height, 20, 20);
+            this.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
+            DeleteObject(hRgn);
 
             // Header (Barra Superior)
             header = new Panel

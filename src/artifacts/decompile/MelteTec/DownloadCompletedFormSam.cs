@@ -125,6 +125,9 @@ public class DownloadCompletedFormSam : Form
 	[DllImport("Gdi32.dll")]
 	private static extern nint CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
 
+	[DllImport("Gdi32.dll")]
+	private static extern bool DeleteObject(nint hObject);
+
 	public DownloadCompletedFormSam(HttpMultiThreadDownloader downloader)
 	{
 		InitializeComponent();
@@ -135,7 +138,9 @@ public class DownloadCompletedFormSam : Form
 		catch
 		{
 		}
-		base.Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, base.Width, base.Height, 25, 25));
+		nint hRgn = CreateRoundRectRgn(0, 0, base.Width, base.Height, 25, 25);
+		base.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
+		DeleteObject(hRgn);
 		mtdo = downloader;
 		proccessDecrypt = true;
 		base.Load += DownloadCompletedForm_Load;
