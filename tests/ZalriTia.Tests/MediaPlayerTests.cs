@@ -112,7 +112,7 @@ namespace ZalriTia.Tests
             return pv;
         }
 
-        // Vídeo do drive pelo pedido playVideo: tocado pelo StreamServer, com as partes no cache do streamer
+        // Vídeo do drive pelo pedido playVideo: tocado pelo StreamServer, com as partes no cache do streamer; limpar o cache o fecha
         [Fact]
         public async Task DriveVideoPlaysThroughTheStreamServer()
         {
@@ -130,26 +130,8 @@ namespace ZalriTia.Tests
                 var pv = Play(wv, new { action = "playVideo", id = rec.id }, out player);
                 Assert.StartsWith("http://127.0.0.1:", Ui.Run(() => pv.CoreWebView2.Source));
                 Assert.Equal(File.ReadAllBytes(clip), File.ReadAllBytes(Path.Combine(Config.extraPathEnd, "streamer", "cache", rec.id.ToString(), "part_1.dat")));
-            }
-            finally { Ui.Run(() => { player?.Close(); drive.Close(); }); }
-        }
 
-        // Limpar o cache do streamer pela página do drive (PararTudo) fecha o player do vídeo que o servidor servia
-        [Fact]
-        public async Task ClearingTheStreamerCacheClosesThePlayerOfTheDriveVideo()
-        {
-            await DriveServer.SignIn();
-            var g = (await DriveApiService.GetGroupsAsync()).First(x => x.Id == 1);
-            string clip = Clip();
-            var engine = new TelegramUploadEngine(g.BotToken);
-            var rec = await engine.PrepararUpload(clip, g.Id, "group_1");
-            await engine.ProcessarParte(clip, 0, rec, g.TelegramChatId);
-
-            var (drive, wv) = Dialogs.Drive();
-            FrmMediaPlayer player = null;
-            try
-            {
-                Play(wv, new { action = "playVideo", id = rec.id }, out player);
+                // Limpar o cache do streamer pela página (PararTudo) fecha o player do vídeo que o servidor servia
                 Views.Deliver(wv, JsonConvert.SerializeObject(new { action = "clearCache", type = "streamer" }));
                 Ui.WaitUntil(() => player.IsDisposed, 10000, "player closed");
             }
