@@ -29,7 +29,7 @@ namespace MelteTec
         public FrmHashTool(string initialFile = "")
         {
             _pendingInitialFile = initialFile; // Guarda na variável de classe
-            // SUPORTE ÍCONE (BUILD MANUAL)
+            // Ícone da janela
             try { this.Icon = Resources.logo_zalritia_16x16; } catch { }
 
             this.Text = "IXRIRIO Hash Verifier Pro";
@@ -136,7 +136,7 @@ namespace MelteTec
             FileInfo fi = new FileInfo(path);
             string sizeHuman = FormatBytes(fi.Length);
 
-            // !!! ATUALIZAÇÃO: Pegar ícone do arquivo !!!
+            // Pega o ícone do arquivo
             string base64Icon = GetFileIconBase64(path);
 
             // Passa o ícone para o HTML
@@ -164,7 +164,7 @@ namespace MelteTec
 
                             totalBytesRead += bytesRead;
 
-                            // REPORTA PROGRESSO (USANDO ID NOVO 'calcFill')
+                            // Reporta o progresso na barra 'calcFill'
                             if (totalSize > 0)
                             {
                                 int percent = (int)((double)totalBytesRead / totalSize * 100);
@@ -338,7 +338,7 @@ namespace MelteTec
             --bg-app: #0f172a; --bg-panel: #1e293b; --bg-card: rgba(30, 41, 59, 0.7);
             --border: rgba(255, 255, 255, 0.08); 
             
-            /* --- ALTERADO PARA LARANJA --- */
+            /* --- Cor principal: laranja --- */
             --primary: #f97316; 
             --primary-hover: #ea580c;
             /* ----------------------------- */
@@ -494,7 +494,7 @@ namespace MelteTec
                         <span id='fileSize'>0 MB</span>
                     </div>
                     
-                    <!-- BARRA DE PROGRESSO DE CÁLCULO (NOVA) -->
+                    <!-- BARRA DE PROGRESSO DE CÁLCULO -->
                     <div class='calc-progress-box' id='calcBox'>
                         <div class='calc-track'><div class='calc-fill' id='calcFill'></div></div>
                         <div class='calc-text' id='calcText'>Lendo arquivo: 0%</div>
@@ -529,7 +529,7 @@ namespace MelteTec
                 <div style='text-align:center; font-size:11px; color:#475569; font-weight:600;'>[[OR]]</div>
                 <button class='btn-compare' onclick='send(""COMPARE_FILE"")'>[[CompareWithAnotherFile]]</button>
                 
-                <!-- BARRA DE PROGRESSO DE CÁLCULO (NOVA) -->
+                <!-- BARRA DE PROGRESSO DE CÁLCULO -->
                 <div class='calc-progress-box' id='calcBoxCom'>
                     <div class='calc-track'><div class='calc-fill' id='calcFillCom'></div></div>
                     <div class='calc-text' id='calcTextCom'>Lendo arquivo: 0%</div>

@@ -37,9 +37,9 @@ namespace MelteTec
         HttpMultiThreadDownloader mtdo;
         int efeito;
         int pontos;
-        int conometro;
+        int cronometro;
         private string pathFolder = "";
-        public static bool proccessDecrypt = false;
+        public static bool processDecrypt = false;
         int statusDecrypt = 100;
 
         private IContainer components;
@@ -88,11 +88,11 @@ namespace MelteTec
             IntPtr hRgn = CreateRoundRectRgn(0, 0, this.Width, this.Height, 25, 25);
             this.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
             DeleteObject(hRgn);
-            this.MouseDown += new MouseEventHandler(Form1_MouseDown);
-            this.MouseMove += new MouseEventHandler(Form1_MouseMove);
-            this.lblTitle.MouseDown += new MouseEventHandler(Form1_MouseDown);
-            this.lblTitle.MouseMove += new MouseEventHandler(Form1_MouseMove);
-            this.FormClosed += new FormClosedEventHandler(DownloadCompletedForm_FormClosed);
+            this.MouseDown += new MouseEventHandler(DecryptManualFormSam_MouseDown);
+            this.MouseMove += new MouseEventHandler(DecryptManualFormSam_MouseMove);
+            this.lblTitle.MouseDown += new MouseEventHandler(DecryptManualFormSam_MouseDown);
+            this.lblTitle.MouseMove += new MouseEventHandler(DecryptManualFormSam_MouseMove);
+            this.FormClosed += new FormClosedEventHandler(DecryptManualFormSam_FormClosed);
             if (Form1.settingsMain != null && Form1.settingsMain.Count > 0)
             {
                 this.checkBoxCrc32.Checked = Form1.settingsMain[0].Samsungs[0].Crc32;
@@ -107,20 +107,20 @@ namespace MelteTec
         {
             InitializeComponent();
             
-            proccessDecrypt = true;
+            processDecrypt = true;
             IntPtr hRgn = CreateRoundRectRgn(0, 0, this.Width, this.Height, 25, 25);
             this.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
             DeleteObject(hRgn);
             mtdo = downloader;
-            this.Load += new EventHandler(DownloadCompletedForm_Load);
-            this.FormClosed += new FormClosedEventHandler(DownloadCompletedForm_FormClosed);
-            this.MouseDown += new MouseEventHandler(Form1_MouseDown);
-            this.MouseMove += new MouseEventHandler(Form1_MouseMove);
-            this.lblTitle.MouseDown += new MouseEventHandler(Form1_MouseDown);
-            this.lblTitle.MouseMove += new MouseEventHandler(Form1_MouseMove);
+            this.Load += new EventHandler(DecryptManualFormSam_Load);
+            this.FormClosed += new FormClosedEventHandler(DecryptManualFormSam_FormClosed);
+            this.MouseDown += new MouseEventHandler(DecryptManualFormSam_MouseDown);
+            this.MouseMove += new MouseEventHandler(DecryptManualFormSam_MouseMove);
+            this.lblTitle.MouseDown += new MouseEventHandler(DecryptManualFormSam_MouseDown);
+            this.lblTitle.MouseMove += new MouseEventHandler(DecryptManualFormSam_MouseMove);
         }
 
-        private void DownloadCompletedForm_FormClosed(object sender, FormClosedEventArgs e)
+        private void DecryptManualFormSam_FormClosed(object sender, FormClosedEventArgs e)
         {
             try
             {
@@ -132,7 +132,7 @@ namespace MelteTec
             catch { }
         }
 
-        private void Form1_MouseDown(object sender, MouseEventArgs e)
+        private void DecryptManualFormSam_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == System.Windows.Forms.MouseButtons.Left)
             {
@@ -142,7 +142,7 @@ namespace MelteTec
             }
         }
 
-        private void Form1_MouseMove(object sender, MouseEventArgs e)
+        private void DecryptManualFormSam_MouseMove(object sender, MouseEventArgs e)
         {
             if (e.Button == System.Windows.Forms.MouseButtons.Left)
             {
@@ -151,14 +151,14 @@ namespace MelteTec
             }
         }
 
-        private void DownloadCompletedForm_Load(object sender, EventArgs e)
+        private void DecryptManualFormSam_Load(object sender, EventArgs e)
         {
             if(mtdo != null)
             {
                 txtPath.Text = mtdo.FilePath;
                 try
                 {
-                    pictureBox1.Image = (Image)IconReader.GetFileIcon(mtdo.FilePath, IconReader.IconSize.Small, false).ToBitmap();
+                    pictureBox1.Image = IconReader.GetFileIcon(mtdo.FilePath, IconReader.IconSize.Small, false).ToBitmap();
                 } catch { }
                 
                 this.Text = Path.GetFileName(mtdo.FilePath);
@@ -241,7 +241,7 @@ namespace MelteTec
 
                     try
                     {
-                        var iconBmp = await Task.Run(() => (Bitmap)IconReader.GetFileIcon(outputFile, IconReader.IconSize.Small, false).ToBitmap());
+                        var iconBmp = await Task.Run(() => IconReader.GetFileIcon(outputFile, IconReader.IconSize.Small, false).ToBitmap());
                         pictureBox1.Image = iconBmp;
                     }
                     catch { }
@@ -257,7 +257,7 @@ namespace MelteTec
             }
             finally
             {
-                proccessDecrypt = false;
+                processDecrypt = false;
                 btnDecrypt.Enabled = true; // Após uma falha dá para tentar de novo (no sucesso o painel já está oculto)
                 checkBoxCrc32.Enabled = true;
             }
@@ -323,11 +323,11 @@ namespace MelteTec
             {
                 if (pontos < 3)
                 {
-                    conometro += 100;
-                    if (conometro == 1000)
+                    cronometro += 100;
+                    if (cronometro == 1000)
                     {
                         pontos += 1;
-                        conometro = 0;
+                        cronometro = 0;
                         lblStatus.Invoke((MethodInvoker)delegate
                         {
                             lblStatus.Text += ".";
@@ -392,7 +392,7 @@ namespace MelteTec
                     lblProgress.Text = progressBarValue.ToString() + "%";
                     if (sizeTotal > 0)
                     {
-                        lblProgress.Text += "   " + Tools.SizeSuffix(((progressBarValue * (long)sizeTotal) / 100), 2) + "/" + Tools.SizeSuffix(sizeTotal, 2);
+                        lblProgress.Text += "   " + Tools.SizeSuffix(((progressBarValue * sizeTotal) / 100), 2) + "/" + Tools.SizeSuffix(sizeTotal, 2);
                     }
                 }
                 );
@@ -707,7 +707,7 @@ namespace MelteTec
             this.Controls.Add(this.btnClose);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "DecryptManualFormSam";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.DownloadCompletedForm_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.DecryptManualFormSam_FormClosed);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();

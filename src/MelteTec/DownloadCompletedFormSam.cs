@@ -52,7 +52,7 @@ public class DownloadCompletedFormSam : Form
 
 	public static int filaFileCount;
 
-	public static bool proccessDecrypt;
+	public static bool processDecrypt;
 
 	public static long sizeTotal;
 
@@ -82,7 +82,7 @@ public class DownloadCompletedFormSam : Form
 
 	private int pontos;
 
-	private int conometro;
+	private int cronometro;
 
 	private int _ultimaContagemFila = -1;
 
@@ -142,15 +142,15 @@ public class DownloadCompletedFormSam : Form
 		base.Region = Region.FromHrgn(hRgn); // FromHrgn copia a região: a original é liberada
 		DeleteObject(hRgn);
 		mtdo = downloader;
-		proccessDecrypt = true;
+		processDecrypt = true;
 		base.Load += DownloadCompletedForm_Load;
-		MouseDown += Form1_MouseDown;
-		MouseMove += Form1_MouseMove;
-		lblTitle.MouseDown += Form1_MouseDown;
-		lblTitle.MouseMove += Form1_MouseMove;
+		MouseDown += DownloadCompletedFormSam_MouseDown;
+		MouseMove += DownloadCompletedFormSam_MouseMove;
+		lblTitle.MouseDown += DownloadCompletedFormSam_MouseDown;
+		lblTitle.MouseMove += DownloadCompletedFormSam_MouseMove;
 	}
 
-	private void Form1_MouseDown(object sender, MouseEventArgs e)
+	private void DownloadCompletedFormSam_MouseDown(object sender, MouseEventArgs e)
 	{
 		if (e.Button == MouseButtons.Left)
 		{
@@ -159,7 +159,7 @@ public class DownloadCompletedFormSam : Form
 		}
 	}
 
-	private void Form1_MouseMove(object sender, MouseEventArgs e)
+	private void DownloadCompletedFormSam_MouseMove(object sender, MouseEventArgs e)
 	{
 		if (e.Button == MouseButtons.Left)
 		{
@@ -182,18 +182,18 @@ public class DownloadCompletedFormSam : Form
 		{
 		}
 		Text = Path.GetFileName(mtdo.FilePath);
-		bool flag = Text.IndexOf(".enc2") > 0 || Text.IndexOf(".enc4") > 0;
+		bool isEncrypted = Text.IndexOf(".enc2") > 0 || Text.IndexOf(".enc4") > 0;
 		bool decryptEnabled = Form1.settingsMain[0].Samsungs[0].Decrypt;
-		if (flag && decryptEnabled)
+		if (isEncrypted && decryptEnabled)
 		{
 			lblTitle.Text = "Sam Decrypt: " + Text.Replace(".enc2", "").Replace(".enc4", "");
 			pnlSamsung.Visible = true;
 			string response;
-			string text = LimparNomeCopia(Text);
-			string filePath = Config.samsungPath + "\\" + text + ".dll";
+			string cleanName = LimparNomeCopia(Text);
+			string filePath = Config.samsungPath + "\\" + cleanName + ".dll";
 			if (!File.Exists(filePath))
 			{
-				response = Tools.post(Tools.WebHost + "/firmware/api/decrypt", "fileName=" + text + "&crypto_type=hex");
+				response = Tools.post(Tools.WebHost + "/firmware/api/decrypt", "fileName=" + cleanName + "&crypto_type=hex");
 			}
 			else
 			{
@@ -203,7 +203,7 @@ public class DownloadCompletedFormSam : Form
 			{
 				Tools.message(this, "ErroXT001X2", "");
 				pnlSamsung.Visible = false;
-				proccessDecrypt = false;
+				processDecrypt = false;
 				filaExec();
 			}
 			else
@@ -215,7 +215,7 @@ public class DownloadCompletedFormSam : Form
 					{
 						Tools.message(this, jsons[0].status, "");
 						pnlSamsung.Visible = false;
-						proccessDecrypt = false;
+						processDecrypt = false;
 						filaExec();
 					}
 					else
@@ -230,7 +230,7 @@ public class DownloadCompletedFormSam : Form
 				{
 					MsgBox.Show(this, Resources.ErroLerApi, Resources.Erro, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					pnlSamsung.Visible = false;
-					proccessDecrypt = false;
+					processDecrypt = false;
 					filaExec();
 				}
 			}
@@ -238,7 +238,7 @@ public class DownloadCompletedFormSam : Form
 		else
 		{
 			lblTitle.Text = Text;
-			proccessDecrypt = false;
+			processDecrypt = false;
 		}
 		ConfigurarVisualFila();
 	}
@@ -275,7 +275,7 @@ public class DownloadCompletedFormSam : Form
 							Invoke((MethodInvoker)delegate
 							{
 								Close();
-								proccessDecrypt = false;
+								processDecrypt = false;
 								filaExec();
 							});
 							return;
@@ -338,7 +338,7 @@ public class DownloadCompletedFormSam : Form
 					txtPath.Text = outputFile;
 				});
 			}
-			proccessDecrypt = false;
+			processDecrypt = false;
 			Invoke((MethodInvoker)delegate
 			{
 				filaExec();
@@ -349,7 +349,7 @@ public class DownloadCompletedFormSam : Form
 			// Janela fechada durante o trabalho (o Invoke falhou): a fila segue mesmo assim
 			if (e.Error != null)
 			{
-				proccessDecrypt = false;
+				processDecrypt = false;
 				filaExec();
 			}
 		};
@@ -366,18 +366,18 @@ public class DownloadCompletedFormSam : Form
 		string fileName = Path.GetFileName(caminhoCompleto);
 		string nomeBase;
 		string extensao;
-		string text = fileName.ToLower();
-		if (text.EndsWith(".zip.enc4"))
+		string nomeBaixo = fileName.ToLower();
+		if (nomeBaixo.EndsWith(".zip.enc4"))
 		{
 			nomeBase = fileName.Substring(0, fileName.Length - 9);
 			extensao = ".zip.enc4";
 		}
-		else if (text.EndsWith(".zip.enc2"))
+		else if (nomeBaixo.EndsWith(".zip.enc2"))
 		{
 			nomeBase = fileName.Substring(0, fileName.Length - 9);
 			extensao = ".zip.enc2";
 		}
-		else if (text.EndsWith(".tar.md5"))
+		else if (nomeBaixo.EndsWith(".tar.md5"))
 		{
 			nomeBase = fileName.Substring(0, fileName.Length - 8);
 			extensao = ".tar.md5";
@@ -388,15 +388,15 @@ public class DownloadCompletedFormSam : Form
 			extensao = Path.GetExtension(fileName);
 		}
 		int i = 1;
-		string text2;
+		string novoNome;
 		do
 		{
-			string path = $"{nomeBase} ({i}){extensao}";
-			text2 = Path.Combine(directoryName, path);
+			string nomeModificado = $"{nomeBase} ({i}){extensao}";
+			novoNome = Path.Combine(directoryName, nomeModificado);
 			i++;
 		}
-		while (File.Exists(text2));
-		return text2;
+		while (File.Exists(novoNome));
+		return novoNome;
 	}
 
 	public void SetProgressBar(int Progress)
@@ -448,15 +448,14 @@ public class DownloadCompletedFormSam : Form
 		{
 			if (pontos < 3)
 			{
-				conometro += 100;
-				if (conometro == 1000)
+				cronometro += 100;
+				if (cronometro == 1000)
 				{
 					pontos++;
-					conometro = 0;
+					cronometro = 0;
 					lblStatus.Invoke(new MethodInvoker(delegate
 					{
-						Label label = lblStatus;
-						label.Text += ".";
+						lblStatus.Text += ".";
 					}));
 				}
 			}
@@ -496,11 +495,11 @@ public class DownloadCompletedFormSam : Form
 		{
 			pnlProgressBar.Invoke(new MethodInvoker(delegate
 			{
-				pnlProgressBar.Size = new Size((int)((double)pnlProgressDad.Width / 100.0 * (double)progressBarValue), 36);
-				int num = Math.Min(255, 155 + progressBarValue);
-				int num2 = Math.Min(255, progressBarValue + 40);
-				int num3 = Math.Max(0, 100 - progressBarValue);
-				pnlProgressBar.BackColor = Color.FromArgb(num, num2, num3);
+				pnlProgressBar.Size = new Size((int)(pnlProgressDad.Width / 100.0 * progressBarValue), 36);
+				int red = Math.Min(255, 155 + progressBarValue);
+				int green = Math.Min(255, progressBarValue + 40);
+				int blue = Math.Max(0, 100 - progressBarValue);
+				pnlProgressBar.BackColor = Color.FromArgb(red, green, blue);
 			}));
 			lblProgress.Invoke(new MethodInvoker(delegate
 			{
@@ -512,8 +511,7 @@ public class DownloadCompletedFormSam : Form
 				lblProgress.Text = progressBarValue + "%";
 				if (sizeTotal > 0)
 				{
-					Label label = lblProgress;
-					label.Text = label.Text + "   " + Tools.SizeSuffix((long)progressBarValue * sizeTotal / 100, 2) + "/" + Tools.SizeSuffix(sizeTotal, 2);
+					lblProgress.Text += "   " + Tools.SizeSuffix((long)progressBarValue * sizeTotal / 100, 2) + "/" + Tools.SizeSuffix(sizeTotal, 2);
 				}
 			}));
 		}
@@ -529,10 +527,10 @@ public class DownloadCompletedFormSam : Form
 	{
 		try
 		{
-			string text = txtPath.Text.Replace(".enc2", "").Replace(".enc4", "");
-			if (File.Exists(text))
+			string path = txtPath.Text.Replace(".enc2", "").Replace(".enc4", "");
+			if (File.Exists(path))
 			{
-				Process.Start(text);
+				Process.Start(path);
 			}
 		}
 		catch
@@ -556,18 +554,18 @@ public class DownloadCompletedFormSam : Form
 
 	private void btnOpenFolder_Click(object sender, EventArgs e)
 	{
-		string text = txtPath.Text;
-		if (!proccessDecrypt)
+		string filePath = txtPath.Text;
+		if (!processDecrypt)
 		{
-			text = text.Replace(".enc2", "").Replace(".enc4", "");
+			filePath = filePath.Replace(".enc2", "").Replace(".enc4", "");
 		}
-		if (File.Exists(text))
+		if (File.Exists(filePath))
 		{
-			Process.Start("explorer.exe", "/select,\"" + text + "\"");
+			Process.Start("explorer.exe", "/select,\"" + filePath + "\"");
 		}
 		else
 		{
-			string directoryName = Path.GetDirectoryName(text);
+			string directoryName = Path.GetDirectoryName(filePath);
 			if (Directory.Exists(directoryName))
 			{
 				Process.Start("explorer.exe", directoryName);
@@ -610,14 +608,14 @@ public class DownloadCompletedFormSam : Form
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 			stringBuilder.AppendLine("Awaiting processing:");
 			stringBuilder.AppendLine("-------------------------");
-			int num = 1;
+			int position = 1;
 			foreach (DownloadCompletedFormSam item in fileDecrypt.ToList())
 			{
 				if (item != null && !item.IsDisposed)
 				{
-					stringBuilder.AppendLine($"{num}. {item.NomeDoArquivo}");
-					num++;
-					if (num > 10 && count > 10)
+					stringBuilder.AppendLine($"{position}. {item.NomeDoArquivo}");
+					position++;
+					if (position > 10 && count > 10)
 					{
 						stringBuilder.AppendLine($"... and more {count - 10}");
 						break;

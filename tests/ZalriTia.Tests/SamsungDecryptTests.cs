@@ -213,7 +213,7 @@ namespace ZalriTia.Tests
                 Assert.Equal(data, File.ReadAllBytes(output));
                 Assert.False(File.Exists(d.FilePath));
                 Assert.Equal(Path.GetFileName(output), Ui.Run(() => Ctl<Label>(form, "lblTitle").Text));
-                Assert.False(DownloadCompletedFormSam.proccessDecrypt);
+                Assert.False(DownloadCompletedFormSam.processDecrypt);
 
                 Ui.Run(() => Ctl<Button>(form, "btnHash").PerformClick());
                 Ui.Run(() => Application.OpenForms.OfType<FrmHashTool>().Single().Close());
