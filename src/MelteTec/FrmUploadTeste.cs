@@ -15,7 +15,7 @@ namespace MelteTec
     {
         private string _caminhoArquivoSelecionado;
 
-        // --- NOVAS INSTÂNCIAS ---
+        // --- Upload de pasta ---
         private FolderUploadManager _folderManager = new FolderUploadManager();
 
         public FrmUploadTeste()
@@ -107,7 +107,6 @@ namespace MelteTec
                 FileInfo infoArquivo = new FileInfo(caminho);
                 long totalSize = infoArquivo.Length;
 
-                long LIMITE_THROTTLING = 3 * 1024 * 1024; // 3MB
                 string parentId = $"group_{grupo.Id}";
 
                 // 2. Verificar se arquivo já existe
@@ -165,7 +164,7 @@ namespace MelteTec
                                 int completed = Interlocked.Increment(ref partsCompleted);
 
                                 // --- THROTTLING (Aguardar Telegram) ---
-                                if (totalSize <= LIMITE_THROTTLING)
+                                if (totalSize <= Config.LIMITE_THROTTLING)
                                 {
                                     this.Invoke((MethodInvoker)delegate {
                                         lblStatus.Text = $"Aguardando (Anti-Flood Telegram)... {completed}/{totalParts}";

@@ -102,7 +102,7 @@ namespace MelteTec.Services
         }
 
 
-        // Novo método para validar o 2FA e salvar o token definitivo
+        // Valida o código 2FA e devolve a resposta com o token definitivo
         public static async Task<LoginResponse> Verify2FAAsync(string tempToken, string code)
         {
             var requestData = new
@@ -397,7 +397,7 @@ namespace MelteTec.Services
         }
 
         // ----------------------------------------------------------------
-        // MÉTODO ÚNICO DE VERIFICAÇÃO (CheckFileStatus)
+        // VERIFICAÇÃO DE ESTADO DO ARQUIVO (CheckFileStatus)
         // ----------------------------------------------------------------
         public static async Task<CheckStatusResponse> CheckFileStatus(string sha256, int groupId, string parentId)
         {
@@ -540,7 +540,7 @@ namespace MelteTec.Services
         }
 
         // ----------------------------------------------------------------
-        // MÉTODO 2: OBTER PROPRIEDADES DE PASTA
+        // OBTER PROPRIEDADES DE PASTA
         // ----------------------------------------------------------------
         public static async Task<FolderPropertiesResponse> GetFolderPropertiesAsync(int folderId)
         {
@@ -558,8 +558,7 @@ namespace MelteTec.Services
                     if (response.IsSuccessStatusCode)
                     {
                         // Deserializa o JSON retornado pela API
-                        var properties = JsonConvert.DeserializeObject<FolderPropertiesResponse>(responseString);
-                        return properties;
+                        return JsonConvert.DeserializeObject<FolderPropertiesResponse>(responseString);
                     }
                     else
                     {
@@ -619,7 +618,7 @@ namespace MelteTec.Services
         }
 
         // ----------------------------------------------------------------
-        // MÉTODO 3: VERIFICAR SE A PASTA ESTÁ VAZIA
+        // VERIFICAR SE A PASTA ESTÁ VAZIA
         // ----------------------------------------------------------------
         public static async Task<bool> IsFolderEmptyAsync(int folderId)
         {

@@ -16,7 +16,7 @@ namespace MelteTec.Services
 {
     public static class FileUploaderService
     {
-        public static long chuckSize = Config.CHUNK_SIZE;
+        public static long chunkSize = Config.CHUNK_SIZE;
 
         // Cache em memória: "caminho|ticks" → hashes já calculados
         private static readonly Dictionary<string, FileHashes> _hashCache = new Dictionary<string, FileHashes>();
@@ -25,7 +25,7 @@ namespace MelteTec.Services
         {
             var fileName = Path.GetFileName(filePath);
 
-            // --- NOVA TRAVA DE 255 CARACTERES ---
+            // --- TRAVA DE 255 CARACTERES ---
             if (fileName.Length > 255)
             {
                 TransferManager.Instance.ResetSession(1, 0); // Inicia sessão de 1 arquivo
@@ -46,8 +46,6 @@ namespace MelteTec.Services
             var uploader = new TelegramUploadEngine(botToken);
             var fi = new FileInfo(filePath);
             long totalSize = fi.Length;
-
-            long LIMITE_THROTTLING = 3 * 1024 * 1024; // 3MB
 
             int totalParts = (int)Math.Ceiling((double)totalSize / TelegramUploadEngine.CHUNK_SIZE);
             TransferManager.Instance.StartUpload(fi.Name, totalSize, totalParts);
@@ -96,7 +94,7 @@ namespace MelteTec.Services
                         {
                             partesJaEnviadas.Add(p.position);
 
-                            // Se NÃO for a última parte, usa o tamanho fixo do chunk (10MB)
+                            // Se NÃO for a última parte, usa o tamanho fixo do chunk (CHUNK_SIZE)
                             long tamanhoDessaParte = TelegramUploadEngine.CHUNK_SIZE;
 
                             if (p.position == totalParts)
@@ -143,7 +141,7 @@ namespace MelteTec.Services
                             TransferManager.Instance.UpdateProgress(size, fileRecord.id);
 
                             // APLICA O THROTTLING APENAS SE O ARQUIVO TOTAL FOR PEQUENO
-                            if (totalSize <= LIMITE_THROTTLING ) await Task.Delay(2000);
+                            if (totalSize <= Config.LIMITE_THROTTLING ) await Task.Delay(2000);
                         }
                         catch (Exception ex) { throw new Exception($"{Properties.Resources.Msg_Error_in_the_part} {currentPosition}: {ex.Message}"); }
                         finally { semaphore.Release(); }

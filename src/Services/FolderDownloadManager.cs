@@ -38,7 +38,7 @@ namespace MelteTec.Services
 
         public FolderDownloadManager()
         {
-            // A pasta Extra do programa (o nome antigo "KF Host Desktop Tools" não é criado por ninguém: o estado não era salvo)
+            // O estado é salvo na pasta Extra do programa
             _stateBaseFolder = Config.extraPath;
             Directory.CreateDirectory(_stateBaseFolder);
         }

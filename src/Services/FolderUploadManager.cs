@@ -116,7 +116,7 @@ namespace MelteTec.Services
             }
         }
 
-        // Passo 2: Execução (Criação de Pastas e Upload) - PLUG AND PLAY
+        // Passo 2: Execução (Criação de Pastas e Upload)
         public async Task ProcessJob()
         {
             if (_state == null || !_state.IsActive) return;
@@ -127,7 +127,7 @@ namespace MelteTec.Services
             var itemsToMap = _state.Items.Where(x => !x.IsFolder).ToList();
             var filesToUpload = itemsToMap.Where(x => !x.IsCreated).ToList();
 
-            // CALCULA TAMANHO TOTAL para o projeto novo de uma vez
+            // CALCULA TAMANHO TOTAL de todos os arquivos de uma vez
             long totalBytes = 0;
             try
             {
@@ -168,18 +168,18 @@ namespace MelteTec.Services
 
                     // Usamos a propriedade calculada UsedCount vs LimitCount
                     long current_used_count = limits.Files.UsedCount;
-                    int remaining_Used_count = limits.Files.LimitCount;
+                    int limit_Used_count = limits.Files.LimitCount;
 
                     // VERIFICAÇÃO 2: Contagem de arquivos (Soma do que ja tem + o que to tentando subir)
-                    if (current_used_count + filesToUpload.Count > remaining_Used_count)
+                    if (current_used_count + filesToUpload.Count > limit_Used_count)
                     {
                         MessageBox.Show(
-                            $"{Properties.Resources.Msg_Your_account_has_reached_its_file_limit} {current_used_count + filesToUpload.Count}/{remaining_Used_count}. {Properties.Resources.Msg_Upgrade_your_plan_to_continue}",
+                            $"{Properties.Resources.Msg_Your_account_has_reached_its_file_limit} {current_used_count + filesToUpload.Count}/{limit_Used_count}. {Properties.Resources.Msg_Upgrade_your_plan_to_continue}",
                             Properties.Resources.Aviso, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
 
-                    // VERIFICAÇÃO 3: Tamanho Máximo Único (Lógica restaurada do Form1)
+                    // VERIFICAÇÃO 3: Tamanho Máximo Único
                     if (maxSizeBigger)
                     {
                         maxSizeBigger = false;
@@ -194,7 +194,7 @@ namespace MelteTec.Services
             TransferManager.Instance.ResetSession(filesToUpload.Count, totalBytes);
             TransferManager.Instance.CurrentUpload.IsFolderUpload = true;
 
-            // 1. NOVO MOTOR REATIVO DE SINCRONIZAÇÃO DE PASTAS
+            // 1. CRIAÇÃO DAS PASTAS (da raiz para as subpastas)
             var pastasParaCriar = _state.Items.Where(x => x.IsFolder && !x.IsCreated).OrderBy(x => x.Depth).ToList();
 
             foreach (var folder in pastasParaCriar)
@@ -231,7 +231,7 @@ namespace MelteTec.Services
                 }
             }
 
-            // 2. NOVO MOTOR REATIVO DO ENVIO PARALELO
+            // 2. ENVIO DOS ARQUIVOS (partes em paralelo)
             foreach (var file in filesToUpload)
             {
                 string parentId = _state.RootParentId;

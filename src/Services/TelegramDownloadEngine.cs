@@ -104,15 +104,15 @@ namespace MelteTec.Services
                 {
                     ct.ThrowIfCancellationRequested();
                     string requestUri = Config.TelegramApiUrl + "/bot" + _botToken + "/getFile?file_id=" + part.file_id_telegram;
-                    var val = JsonConvert.DeserializeObject<dynamic>(await (await _client.GetAsync(requestUri, ct)).Content.ReadAsStringAsync());
-                    string filePath = val.result.file_path;
-                    string requestUri2 = Config.TelegramApiUrl + "/file/bot" + _botToken + "/" + filePath;
-                    byte[] bytes = await (await _client.GetAsync(requestUri2, ct)).EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync();
+                    var getFileJson = JsonConvert.DeserializeObject<dynamic>(await (await _client.GetAsync(requestUri, ct)).Content.ReadAsStringAsync());
+                    string filePath = getFileJson.result.file_path;
+                    string downloadUri = Config.TelegramApiUrl + "/file/bot" + _botToken + "/" + filePath;
+                    byte[] bytes = await (await _client.GetAsync(downloadUri, ct)).EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync();
                     ct.ThrowIfCancellationRequested();
-                    using (MD5 mD = MD5.Create())
+                    using (MD5 md5 = MD5.Create())
                     {
-                        string text = BitConverter.ToString(mD.ComputeHash(bytes)).Replace("-", "").ToLower();
-                        if (text != part.hash_md5)
+                        string md5Hash = BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "").ToLower();
+                        if (md5Hash != part.hash_md5)
                         {
                             throw new Exception("MD5 não confere");
                         }
