@@ -12,7 +12,7 @@ namespace MelteTec
 {
     public partial class FrmMediaPlayer
     {
-        public void TogglePlayAsync()
+        public void TogglePlay()
         {
             if (_mediaPlayer == null) return;
 
@@ -47,7 +47,7 @@ namespace MelteTec
             switch (parts[0])
             {
                 case "TOGGLE_PLAY":
-                    TogglePlayAsync();                    
+                    TogglePlay();                    
                     break;
                 case "SEEK":
                     float pos = (float)(double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) / 100.0);

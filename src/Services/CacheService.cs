@@ -9,14 +9,14 @@ namespace MelteTec.Services
     {
         public static object GetCacheStats()
         {
-            string thumbCachePath =   System.IO.Path.Combine(Config.extraPathEnd, "streamer");
+            string streamerCachePath =   System.IO.Path.Combine(Config.extraPathEnd, "streamer");
             string cachePath =   System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ZalriTia", "Cache", "thumbs");
 
             return new
             {
-                streamer = GetDirectorySize(thumbCachePath),
+                streamer = GetDirectorySize(streamerCachePath),
                 thumb = GetDirectorySize(cachePath),
-                streamerPath = thumbCachePath,
+                streamerPath = streamerCachePath,
                 thumbPath = cachePath
             };
         }

@@ -183,7 +183,7 @@ namespace MelteTec.Services
 
 
         // --------------------------------------------------------
-        // 📁 Abrir Arquivo Local (Simplificado)
+        // 📁 Abrir Arquivo Local
         // --------------------------------------------------------
         public void AbrirArquivoLocal_A()
         {
@@ -333,7 +333,7 @@ namespace MelteTec.Services
 
                     // ✅ GARANTIR que o servidor anterior foi totalmente parado
                     _server.Stop();
-                    await Task.Delay(1000); // ✅ AUMENTAR tempo para garantir limpeza
+                    await Task.Delay(1000); // ✅ Aguarda para garantir limpeza
 
                     // ✅ FORÇAR limpeza do GC
                     GC.Collect();
@@ -388,8 +388,7 @@ namespace MelteTec.Services
                         try
                         {
                             client.Timeout = TimeSpan.FromSeconds(2);
-                            string testUrl = $"http://127.0.0.1:{port}/controls/"; // Testa controles
-                            var response = await client.GetAsync(testUrl);
+                            var response = await client.GetAsync(controlsUrl); // Testa controles
                             if (!response.IsSuccessStatusCode)
                             {
                                 MessageBox.Show(Resources.Msg_Server_started_but_did_not_respond_Please_try_again ?? "");
