@@ -23,7 +23,7 @@ namespace MelteTec
         public static string InternetCheckUrl => Settings.Default.InternetCheckUrl;
 
         public static readonly string SERVICE_NAME = "TelegramDrive";
-        public static readonly string homePageBriwser = "/app/desktop/v1.1/browser/home";
+        public static readonly string homePageBrowser = "/app/desktop/v1.1/browser/home";
         public static readonly string SoftwareName = "ZalriTia Desktop Tools";
         public static readonly string VersionSoftware = "2.0.3";
         public static readonly string SoftwareTitle = SoftwareName + " " + VersionSoftware;
@@ -48,7 +48,7 @@ namespace MelteTec
 
         //Browser
         public static readonly string urlYoutube = "https://www.clipto.com/pt/media-downloader/youtube-downloader";
-        #region MACETE ON-DEMAND (VLC)
+        #region USER AGENT
 
 
 

@@ -41,7 +41,7 @@ namespace MelteTec
             Controls.Add(lblTitulo);
 
             AdicionarBotao("Drive", async () => await AbrirDrive());
-            AdicionarBotao("Browser", async () => new FrmNavegadorWeb(Config.urlMain + Config.homePageBriwser, "").Show());
+            AdicionarBotao("Browser", async () => new FrmNavegadorWeb(Config.urlMain + Config.homePageBrowser, "").Show());
             AdicionarBotao("YouTube Downloader", async () => new FrmYoutubeDownloader().Show());
             AdicionarBotao("Hash Verifier", async () => new FrmHashTool().Show());
             AdicionarBotao("Samsung Decrypt", async () => new DecryptManualFormSam().Show());

@@ -125,7 +125,7 @@ namespace MelteTec
                 if (!string.IsNullOrEmpty(_userAgent)) headers += $"User-Agent: {_userAgent}\r\n";
                 if (!string.IsNullOrEmpty(_referer)) headers += $"Referer: {_referer}\r\n";
 
-                // Argumentos ajustados:
+                // Argumentos:
                 // -headers "..." : Injeta autenticação manual
                 // -i url : Entrada
                 // -c copy : Copia sem codificar (rápido)

@@ -50,7 +50,7 @@ namespace MelteTec
             barra.Controls.Add(Botao("◀", Resources.Menu_Context_Voltar, () => { if (webView.CanGoBack) webView.GoBack(); }));
             barra.Controls.Add(Botao("▶", Resources.Menu_Context_Avancar, () => { if (webView.CanGoForward) webView.GoForward(); }));
             barra.Controls.Add(Botao("⟳", Resources.Msg_Recarregar, () => webView.Reload()));
-            barra.Controls.Add(Botao("⌂", Resources.Menu_Context_PaginaInicial, () => Navegar(Config.urlMain + Config.homePageBriwser)));
+            barra.Controls.Add(Botao("⌂", Resources.Menu_Context_PaginaInicial, () => Navegar(Config.urlMain + Config.homePageBrowser)));
             barra.Controls.Add(txtEndereco);
             barra.Controls.Add(Botao("☆", Resources.Msg_FavoritarPagina, AdicionarFavorito));
             barra.Controls.Add(Botao("⭐", Resources.Msg_VerFavoritos, () => new FrmFavoritos(webView).Show(this)));

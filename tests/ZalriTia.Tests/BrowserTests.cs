@@ -22,7 +22,7 @@ namespace ZalriTia.Tests
 {
     public class BrowserTests
     {
-        static string Home => Config.urlMain + Config.homePageBriwser;
+        static string Home => Config.urlMain + Config.homePageBrowser;
 
         static (FrmNavegadorWeb, WebView2) Open(string url, string modo = "")
         {

@@ -24,7 +24,7 @@ namespace MelteTec
     {
         #region Variáveis e Estruturas
 
-        // DllImports para arredondar (mantidos)
+        // DllImports para arredondar
         [DllImport("Gdi32.dll")]
         private static extern IntPtr CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
         [DllImport("Gdi32.dll")]
@@ -405,7 +405,7 @@ namespace MelteTec
                             }
                             else
                             {
-                                // PLANO C: Se realmente falhou, pede o login manual
+                                // Se realmente falhou, pede o login manual
                                 this.Invoke(new Action(() =>
                                 {
                                     if (MsgBox.Ask(this, Properties.Resources.Msg_YouTubeSolicitouLogin ?? ""))
@@ -414,7 +414,7 @@ namespace MelteTec
                                         if (File.Exists(caminhoEsperadoCookie))
                                             File.Delete(caminhoEsperadoCookie);
 
-                                        janelaLogin = new FrmNavegadorWeb(_currentUrl, "Gerar-Cookie-Download");
+                                        janelaLogin = new FrmNavegadorWeb(_currentUrl, FrmNavegadorWeb.ModoGerarCookie);
                                         janelaLogin.Show();
                                     }
                                 }));
@@ -626,7 +626,7 @@ namespace MelteTec
                     {
                         if (string.IsNullOrEmpty(_cookiePath))
                         {
-                            // PLANO C: Se realmente falhou, pede o login manual
+                            // Se realmente falhou, pede o login manual
                             this.Invoke(new Action(() =>
                             {
                                 if (MsgBox.Ask(this, Properties.Resources.Msg_YouTubeSolicitouLogin))
@@ -635,7 +635,7 @@ namespace MelteTec
                                     if (File.Exists(caminhoEsperadoCookie))
                                         File.Delete(caminhoEsperadoCookie);
 
-                                    janelaLogin = new FrmNavegadorWeb(_currentUrl, "Gerar-Cookie-Download");
+                                    janelaLogin = new FrmNavegadorWeb(_currentUrl, FrmNavegadorWeb.ModoGerarCookie);
                                     janelaLogin.Show();
                                 }
                             }));
@@ -709,7 +709,7 @@ namespace MelteTec
                         var dataHeader = Newtonsoft.Json.JsonConvert.SerializeObject(new { title = res.Info!.title, duration = res.Info.duration, thumb = res.Info.thumb });
                         webView.ExecuteScriptAsync($"updateCurrentBatchInfo({dataHeader});");
 
-                        // Chama o download interno (que agora vai enviar o yt_cookies.enc)
+                        // Chama o download interno (que envia o yt_cookies.enc quando necessário)
                         ExecutarDownloadInterno("video", null, true);
                     }
                     else
@@ -1165,7 +1165,7 @@ namespace MelteTec
             --bg-card: rgba(30, 41, 59, 0.7);
             --border: rgba(255, 255, 255, 0.08);
             
-            /* --- ALTERADO PARA LARANJA (DA MARCA) --- */
+            /* --- LARANJA (DA MARCA) --- */
             --primary: #f97316;       /* Laranja Vibrante */
             --primary-hover: #ea580c; /* Laranja mais escuro para Hover */
             /* ---------------------------------------- */
@@ -1288,11 +1288,11 @@ namespace MelteTec
 
         select {{ width: 100%; padding: 10px; background: var(--bg-panel); border: 1px solid var(--border); color: white; border-radius: 8px; }}
         
-        /* Progress - AGORA USA COR PRIMARIA (LARANJA) */
+        /* Progress - USA COR PRIMARIA (LARANJA) */
         .progress-container {{ display: none; margin-top: auto; background: var(--bg-panel); padding: 15px; border-radius: 12px; border: 1px solid var(--border); }}
         .prog-header {{ display: flex; justify-content: space-between; margin-bottom: 6px; font-size: 11px; color: var(--text-muted); }}
         .track {{ height: 6px; background: #334155; border-radius: 3px; overflow: hidden; position: relative; }}
-        /* Alterado de var(--success) para var(--primary) para ficar laranja */
+        /* Usa var(--primary) para ficar laranja */
         .fill {{ height: 100%; width: 0%; background: var(--primary); transition: width 0.3s ease-out; border-radius: 3px; }}
         .fill.starting {{ width: 30% !important; background: var(--warning); animation: indeterminate 1.5s infinite linear; transition: none; box-shadow: 0 0 10px rgba(245, 158, 11, 0.4); }}
         @keyframes indeterminate {{ 0% {{ transform: translateX(-150%); }} 100% {{ transform: translateX(400%); }} }}
@@ -1388,7 +1388,7 @@ namespace MelteTec
                 </div>
 
                 <div class='controls-grid' id='singleOptions'>
-                    <!-- NOVO: SELEÇÃO DE MODO (VIDEO/AUDIO) -->
+                    <!-- SELEÇÃO DE MODO (VIDEO/AUDIO) -->
                     <div class='mode-switch'>
                         <button class='mode-btn active' id='modeVideo' onclick='setSubMode(""video"")'>[[VIDEO]] (MP4)</button>
                         <button class='mode-btn' id='modeAudio' onclick='setSubMode(""audio"")'>[[AUDIO]] (MP3/M4A)</button>
@@ -1454,7 +1454,7 @@ namespace MelteTec
         </div>
     </div>
 
-    <!-- OVERLAY, MODAL (IGUAIS ANTES) -->
+    <!-- OVERLAY, MODAL -->
     <div class='overlay' id='overlay'>
         <div class='spinner' id='spin'></div>
         <div style='margin-top:15px; color:#fff; font-weight:600' id='loadMsg'>[[Loading]]...</div>
